@@ -1219,7 +1219,7 @@ public class MarchManager : MonoBehaviour
             else
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, SquareEffectStyle.Change));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, (int)SquareEffectStyle.Change));
                 ItemPool[Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.y)] = null;
             }
             if (m_ExchangeItemArry[0] as GameObject == currentItem)
@@ -1301,7 +1301,7 @@ public class MarchManager : MonoBehaviour
                     type = 2;
                 }
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, (SquareEffectStyle)type));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, type));
                 ItemPool[Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.y)] = null;
             }
 
@@ -1328,7 +1328,7 @@ public class MarchManager : MonoBehaviour
             else
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, SquareEffectStyle.Combo));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[0] as GameObject, temPos, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(currentPosition.x), Mathf.RoundToInt(currentPosition.y)] = null;
             }
 
@@ -1340,7 +1340,7 @@ public class MarchManager : MonoBehaviour
             else
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[1] as GameObject, temPos1, SquareEffectStyle.Combo));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[1] as GameObject, temPos1, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
             GameObject tGB = m_gamePlay.CreateSquareItem(sameColorTarget, (m_ExchangeItemArry[0] as GameObject).GetComponent<ItemManager>().m_Color);
@@ -1348,7 +1348,7 @@ public class MarchManager : MonoBehaviour
             if (temPos2 != Vector2.one * 10000)
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(tGB, temPos2, SquareEffectStyle.Combo));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(tGB, temPos2, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
             levelManager.addScore(1500, targetPositionByIndex * m_gamePlay.UnitScale, 0.2f, Common_Expand.getScoreColor(targetItem));

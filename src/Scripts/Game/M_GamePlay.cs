@@ -289,7 +289,7 @@ public class M_GamePlay : MonoBehaviour
 									if ( FloorPool [i, j].SquareState == M_SquareState.MagicGrass) {
 										
 										if (ItemPool [i, j] != null && ItemPool [i, j].GetComponent<ItemManager> ().ItemType == M_ItemType.Normal) {
-											if ( ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection1 || ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection2 || ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection3) {
+											if ( (Collections)ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection1 || (Collections)ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection2 || (Collections)ItemPool [i, j].GetComponent<ItemManager> ().m_Color == m_leveManager.m_Collection3) {
 												m_moveEffectManager.MagicGrassAddPower (ItemPool [i, j]);
 											}
 										}
@@ -1057,7 +1057,7 @@ public class M_GamePlay : MonoBehaviour
 					FloorPool [j, i].setState (M_SquareState.Normal);
 					bool isCollect0 = true;
 					if (M_Functions.RandomInt (2) > 0 || m_leveManager.SpecialNeed1 <= 0) {
-						if (m_leveManager.m_Collection2 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed2 > 0) {
+						if ((M_ItemColor)m_leveManager.m_Collection2 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed2 > 0) {
 							isCollect0 = false;
 						}
 					}
@@ -2361,14 +2361,14 @@ public class M_GamePlay : MonoBehaviour
 						int specialAnimInt = (int)m_leveManager.m_Collection1;
 
                         if (collectType > 1 || m_leveManager.SpecialNeed1 <= 0 && m_leveManager.SpecialNeed2 <= 0) {
-                            if (m_leveManager.m_Collection3 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed3 > 0) {
+                            if ((M_ItemColor)m_leveManager.m_Collection3 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed3 > 0) {
                                 specialAnimInt = (int)m_leveManager.m_Collection3;
                                 isCollect0 = false;
                                 isCollect3 = true;
                             }
                         }
 						if (!isCollect3 && (collectType > 0 || m_leveManager.SpecialNeed1 <= 0 && m_leveManager.SpecialNeed3 <= 0)) {
-                            if (m_leveManager.m_Collection2 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed2 > 0) {
+                            if ((M_ItemColor)m_leveManager.m_Collection2 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed2 > 0) {
                                 specialAnimInt = (int)m_leveManager.m_Collection2;
                                 isCollect0 = false;
                             }

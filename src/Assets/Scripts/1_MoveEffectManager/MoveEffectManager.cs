@@ -538,10 +538,10 @@ public class MoveEffectManager : MonoBehaviour {
 					}else if (isItemLock){
 						tryCleanLock(m_targetPos);
 					}else {
-						ArrayList m_Area0 = MarchManager.Instance.checkMultyExplosion(targetItem,new Vector2(Mathf.RoundToInt(m_targetPos.x),Mathf.RoundToInt(m_targetPos.y)));
-						if (m_Area0.Count > 0){
+						ArrayList m_Area = MarchManager.Instance.checkMultyExplosion(targetItem,new Vector2(Mathf.RoundToInt(m_targetPos.x),Mathf.RoundToInt(m_targetPos.y)));
+						if (m_Area.Count > 0){
 							m_gamePlay.explosionCount ++;
-							m_gamePlay.doMultyExplosion(m_Area0);
+							m_gamePlay.doMultyExplosion(m_Area);
 						}
 					}
 					break;

@@ -111,7 +111,7 @@ public class StoneManager : MonoBehaviour {
                     if (m == null || !m.rNeedColletBook)
                     {
                         m_book.transform.DOScale((Vector3.one) * 1.25f, 0.4f);
-                        m_book.gameObject.FadeTo(0f, 0.4f, Ease.Linear);
+                        MyDotweenAdd.FadeTo(m_book.gameObject, 0f, 0.4f, Ease.Linear);
                         Common_Expand.delayCall(this, () => {
                             Destroy(gameObject);
                         }, 0.4f);

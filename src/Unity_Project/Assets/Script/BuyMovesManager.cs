@@ -141,14 +141,14 @@ public class BuyMovesManager : MonoBehaviour {
 		}
 		else if(go == Button_Ads)
 		{
-            if (CommonCode.Common_Expand.isTimeLock("button_ads", 1))
+            if (Common_Expand.isTimeLock("button_ads", 1))
             {
                 return;
             }
-            if (Glb<CommonCode.Aux_UnityAndroid>.Inst.hasAdVideo(true))
+            if (Glb<Aux_UnityAndroid>.Inst.hasAdVideo(true))
             {
                 float delayTime = Vals.Inst._adsVideoAwardDelay;
-                if (CommonCode.Common_Expand.isTimeLock("ads", delayTime))
+                if (Common_Expand.isTimeLock("ads", delayTime))
                 {
                     return;
                 }
@@ -169,10 +169,10 @@ public class BuyMovesManager : MonoBehaviour {
                 };
                 Action endDelayAction = delegate()
                 {
-                    CommonCode.Common_Expand.delayCall(this, adsRevvice, delayTime);
+                    Common_Expand.delayCall(this, adsRevvice, delayTime);
                 };
-                Glb<CommonCode.Aux_UnityAndroid>.Inst.showAdVideo(endDelayAction,adsRevvice);
-                Glb<CommonCode.Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Revive_Ads);
+                Glb<Aux_UnityAndroid>.Inst.showAdVideo(endDelayAction,adsRevvice);
+                Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Revive_Ads);
             }
             else
             {

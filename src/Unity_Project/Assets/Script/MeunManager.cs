@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Aux_UnityAndroid = CommonCode.Aux_UnityAndroid;
 
 public class MeunManager : MonoBehaviour {
 

@@ -144,7 +144,7 @@ public static class Common_Expand
 	/// lock time
 	/// </summary>
     static Dictionary<string, float> _timeLockList = new Dictionary<string, float>(32);
-    public static bool isTimeLock(this string key, float lockTime = 1f)
+    public static bool isTimeLock(this string key, float duration = 1f)
     {
 		float preTime;
         if ( !_timeLockList.TryGetValue(key, out preTime) )
@@ -153,7 +153,7 @@ public static class Common_Expand
         var curTime = Time.realtimeSinceStartup;
         var durTime = curTime - preTime;
 
-        bool lockFlag = (durTime < lockTime);
+        bool lockFlag = (durTime < duration);
         if ( !lockFlag ) _timeLockList[key] = Time.realtimeSinceStartup;
 
         return lockFlag;

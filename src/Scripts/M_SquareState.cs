@@ -1,0 +1,31 @@
+//State of a board cell, as written in a level file's grid; from PassObj_Bossin up the cell is hidden.
+public enum M_SquareState
+{
+	Empty = 0,
+	Normal = 1,
+	Block1 = 2,
+	Block2 = 3,
+	Block3 = 4,
+	Frozen1 = 5,
+	Frozen2 = 6,
+	Frozen3 = 7,
+	Lock1 = 9,
+	Lock2 = 10,
+	Boss = 11,
+	Lock3 = 12,
+	BossBlock = 13,
+	ItemNull = 14,
+	Cookie1 = 16,
+	Cookie2 = 17,
+	Frozen4 = 18,
+	next = 20,
+	Book1 = 22,
+	Book2 = 23,
+	Book3 = 24,
+	SantaGift = 26,
+	BombBox = 27,
+	MagicGrass = 29,
+	ColorBomb = 34,
+	ScorchedPlace = 51,
+	PassObj_Bossin = 100
+}
