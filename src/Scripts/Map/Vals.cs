@@ -11,7 +11,7 @@ public class Vals : MonoBehaviour
 	public static int _menuClickTimes;
 	public static int _playTimes;
 
-	public int _totalLevelCount = 40;
+	public int _totalLevelCount = 60;
 	public bool _clearSave = false;
 
 	public int _giftStartLevel = 4;

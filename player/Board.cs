@@ -1,0 +1,84 @@
+// The player's view of the level's 9x9 board: a line a row, top row first.
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+	public static class Board
+	{
+		const string Colours = ".GYBRVOWS";   // M_ItemColor 0..8: none, green, yellow, blue, red, violet, orange, bless, snowman
+
+		/// <summary>Board items are printed in the grid, not in the object tree.</summary>
+		public static bool IsBoardObject(GameObject g)
+		{
+			M_GamePlay p = M_GamePlay.Instance;
+			if (p == null || g.GetComponents<ItemManager>().Length == 0 && g.GetComponents<SquareManager>().Length == 0) return false;
+			return true;
+		}
+
+		/// <summary>Each cell as item colour, item kind and cell state, e.g. "R- " a red row-clearer, "B ~" a blue item in ice; null outside a level.</summary>
+		public static string Print()
+		{
+			M_GamePlay p = M_GamePlay.Instance;
+			if (p == null || p.ItemPool == null || Application.loadedLevelName != "LevelSence") return null;
+			StringBuilder b = new StringBuilder("board\n");
+			for (int j = 8; j >= 0; j--)
+			{
+				for (int i = 0; i < 9; i++) b.Append(Cell(p, i, j)).Append(i < 8 ? " " : "\n");
+			}
+			return b.ToString();
+		}
+
+		public static string Cell(M_GamePlay p, int i, int j)
+		{
+			GameObject item = p.ItemPool[i, j];
+			SquareManager floor = p.FloorPool[i, j];
+			char c = ' ', k = ' ', f = ' ';
+			if (item != null)
+			{
+				ItemManager m = item.GetComponents<ItemManager>().Length > 0 ? item.GetComponent<ItemManager>() : null;
+				if (m != null)
+				{
+					int colour = (int)m.m_Color;
+					c = colour > 100 ? char.ToLower(Colours[colour - 100]) : colour < Colours.Length ? Colours[colour] : '?';
+					k = Kind(m.ItemType);
+					if (m.ItemType >= M_ItemType.Stone && m.m_Power > 0) c = (char)('0' + Mathf.Min(m.m_Power, 9));
+				}
+				else c = '?';
+			}
+			if (floor != null) f = State(floor);
+			return new string(new[] { c, k, f });
+		}
+
+		static char Kind(M_ItemType t)
+		{
+			switch (t)
+			{
+				case M_ItemType.FourMarch_Row: return '-';
+				case M_ItemType.FourMarch_Column: return '|';
+				case M_ItemType.CrossMarch: return '+';
+				case M_ItemType.SquareMarch: return 'x';
+				case M_ItemType.FiveMarch: return '5';
+				case M_ItemType.Specail: return '@';
+				case M_ItemType.Dragon: return 'D';
+				case M_ItemType.Stone: return '#';
+				case M_ItemType.Book: return 'K';
+				case M_ItemType.SantaGift: return 'g';
+				case M_ItemType.BombBox: return 'b';
+				case M_ItemType.Boss: return 'M';
+				default: return ' ';
+			}
+		}
+
+		static char State(SquareManager s)
+		{
+			if (s.isEmpty || s.SquareState == M_SquareState.Empty) return '_';
+			if (s.isLock) return 'L';
+			if (s.isFrozen) return '~';
+			if (s.SquareState == M_SquareState.MagicGrass) return '"';
+			if (s.SquareState == M_SquareState.ScorchedPlace) return '^';
+			if ((int)s.SquareState >= (int)M_SquareState.PassObj_Bossin) return '?';
+			return ' ';
+		}
+	}
+}
