@@ -275,6 +275,8 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(b.GetType()))
 			{
+				// a serialized array the scene left unset is empty, as Unity deserializes it
+				if (f.FieldType.IsArray && f.GetValue(b) == null && Serialized(f)) f.SetValue(b, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 				if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(b) != null) continue;
 				bool serialized = f.IsPublic ? f.GetCustomAttribute<HideInInspector>() == null && !f.IsNotSerialized : f.GetCustomAttribute<SerializeField>() != null;
 				if (serialized) f.SetValue(b, Placeholder(f.FieldType, f.Name, b.transform));
