@@ -31,7 +31,7 @@ public class Vals : MonoBehaviour
 	public float _changeSceneAniScale = 1.2f;
 	public float _initStepOffect = 50f;
 	public float _mapScrollSpeed = 1f;
-	public float _mapCloudDis = 700f;
+	public float _mapCloudDis = 1200f;
 	public float _mapCloudRandX = 100f;
 	public float _mapCloudRandImgRate = 0.5f;
 	public float _mapCloudPosCurve = 1f;

@@ -181,7 +181,7 @@ public class PopupManager : MonoBehaviour
     //以可控的速度进入level场景
     public void LoadLevelSence()
     {
-        StartCoroutine(loadSence());
+        async = Application.LoadLevelAsync("LevelSence");
     }
 
     IEnumerator loadSence()
