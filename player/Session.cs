@@ -148,6 +148,9 @@ namespace Player
 			b.Append(new string(' ', depth * 2)).Append(g.name);
 			string text = TextOf(g);
 			if (!string.IsNullOrEmpty(text)) b.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+			// the picture an image shows, when the scene or the game named it (a blank one is named after its field)
+			UnityEngine.UI.Image image = g.GetComponents<UnityEngine.UI.Image>().FirstOrDefault();
+			if (image != null && image.enabled && image.sprite != null && image.sprite.name != "sprite") b.Append(" [").Append(image.sprite.name).Append(']');
 			if (p != Vector3.zero) b.Append(" (").Append(p.x.ToString("0.#", CultureInfo.InvariantCulture)).Append(", ").Append(p.y.ToString("0.#", CultureInfo.InvariantCulture)).Append(')');
 			b.AppendLine();
 			foreach (Transform c in g.transform) if (c.gameObject.activeInHierarchy) Tree(b, c.gameObject, depth + 1);
