@@ -275,9 +275,11 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(b.GetType()))
 			{
-				if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(b) != null) continue;
+				bool array = f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && SerializableType(f.FieldType);
+				if (!typeof(Object).IsAssignableFrom(f.FieldType) && !array || f.GetValue(b) != null) continue;
 				bool serialized = f.IsPublic ? f.GetCustomAttribute<HideInInspector>() == null && !f.IsNotSerialized : f.GetCustomAttribute<SerializeField>() != null;
-				if (serialized) f.SetValue(b, Placeholder(f.FieldType, f.Name, b.transform));
+				// as Unity's serializer, an array the scene left unset is empty, not null
+				if (serialized) f.SetValue(b, array ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Placeholder(f.FieldType, f.Name, b.transform));
 			}
 		}
 

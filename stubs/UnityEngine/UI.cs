@@ -20,6 +20,15 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
 
+	// A Graphic the code asks for by its base class and does not find is added as a blank Image (the rule for missing content).
+	static class GraphicConcrete
+	{
+#pragma warning disable CA2255
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void Register() => Engine.SetConcrete(typeof(Graphic), typeof(Image));
+#pragma warning restore CA2255
+	}
+
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
