@@ -8,11 +8,11 @@ namespace Player
 	{
 		const string Colours = ".GYBRVOWS";   // M_ItemColor 0..8: none, green, yellow, blue, red, violet, orange, bless, snowman
 
-		/// <summary>Board items are printed in the grid, not in the object tree.</summary>
+		/// <summary>Board items are printed in the grid, not in the object tree; nor are the board's edges.</summary>
 		public static bool IsBoardObject(GameObject g)
 		{
 			M_GamePlay p = M_GamePlay.Instance;
-			if (p == null || g.GetComponents<ItemManager>().Length == 0 && g.GetComponents<SquareManager>().Length == 0) return false;
+			if (p == null || g.GetComponents<ItemManager>().Length == 0 && g.GetComponents<SquareManager>().Length == 0 && !g.CompareTag("Edges")) return false;
 			return true;
 		}
 
@@ -42,12 +42,24 @@ namespace Player
 					int colour = (int)m.m_Color;
 					c = colour > 100 ? char.ToLower(Colours[colour - 100]) : colour < Colours.Length ? Colours[colour] : '?';
 					k = Kind(m.ItemType);
-					if (m.ItemType >= M_ItemType.Stone && m.m_Power > 0) c = (char)('0' + Mathf.Min(m.m_Power, 9));
+					if (m.ItemType >= M_ItemType.Stone && Strength(m, floor) > 0) c = (char)('0' + Mathf.Min(Strength(m, floor), 9));
 				}
 				else c = '?';
 			}
 			if (floor != null) f = State(floor);
 			return new string(new[] { c, k, f });
+		}
+
+		// A stone's or a book's strength is its cell's state (Block1..3, Book1..3); other obstacles count in m_Power.
+		static int Strength(ItemManager m, SquareManager floor)
+		{
+			if (floor != null && (m.ItemType == M_ItemType.Stone || m.ItemType == M_ItemType.Book))
+			{
+				M_SquareState s = floor.SquareState;
+				if (s >= M_SquareState.Block1 && s <= M_SquareState.Block3) return s - M_SquareState.Block1 + 1;
+				if (s >= M_SquareState.Book1 && s <= M_SquareState.Book3) return s - M_SquareState.Book1 + 1;
+			}
+			return m.m_Power;
 		}
 
 		static char Kind(M_ItemType t)
