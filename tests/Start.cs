@@ -1,7 +1,10 @@
-// Each test starts the game afresh as the player does, with its own PlayerPrefs file, one test at a time.
+// Each test starts the game afresh as the player does, with its own PlayerPrefs file, one test at a time,
+// and acts through the player's input (Player.Session).
 using System;
 using System.IO;
+using System.Linq;
 using Player;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +17,38 @@ namespace Tests
 
 		protected void Start() => Session.Start(PrefsFile);
 
-		public void Dispose() { if (File.Exists(PrefsFile)) File.Delete(PrefsFile); }
+		/// <summary>From the title to the map, as the user does.</summary>
+		protected void ToMap()
+		{
+			Start();
+			Session.Wait(2);
+			Session.Click("TitleCanvas/Scaler/PlayButton");
+			Session.Wait(8);
+			Assert.Equal("MapSence", Application.loadedLevelName);
+		}
+
+		/// <summary>The path of level n's button on the map.</summary>
+		protected static string LevelButton(int n) =>
+			Session.PathOf(UnityEngine.Object.FindObjectsOfType<Map_BtnLevel>().Single(b => b.rwIndex == n - 1).gameObject);
+
+		protected const string Popup = "PopupCanvas(Clone)/Scaler/Scaler/Background_Level";
+
+		/// <summary>From the map, level n's popup and its Play, through the loading screen into the level.</summary>
+		protected void PlayLevel(int n)
+		{
+			Session.Click(LevelButton(n));
+			Session.Wait(1);
+			Session.Click(Popup + "/Play");
+			Session.Wait(9);
+			Assert.Equal("LevelSence", Application.loadedLevelName);
+		}
+
+		protected static string Prefs(string key) => PlayerPrefs.All.Where(kv => kv.Key == key).Select(kv => kv.Value.ToString()).FirstOrDefault();
+
+		public void Dispose()
+		{
+			Engine.Errors.Clear();
+			if (File.Exists(PrefsFile)) File.Delete(PrefsFile);
+		}
 	}
 }
