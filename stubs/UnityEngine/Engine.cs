@@ -40,8 +40,9 @@ namespace UnityEngine
 		/// <summary>All objects gone, clock at zero, PlayerPrefs from the given file, the game's statics as first loaded.</summary>
 		public static void Reset(string prefsFile, params Assembly[] game)
 		{
-			foreach (GameObject r in roots.ToArray()) DestroyNow(r);
-			roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); timers.Clear(); coroutines.Clear();
+			// objects an OnDestroy creates (a lazy singleton) go too
+			while (roots.Count > 0) foreach (GameObject r in roots.ToArray()) DestroyNow(r);
+			behaviours.Clear(); destroyQueue.Clear(); timers.Clear(); coroutines.Clear();
 			pendingScene = -1; pendingOp = null; loading = false;
 			Errors.Clear();
 			Time.Reset(); Random.Reset(); Input.Reset();
