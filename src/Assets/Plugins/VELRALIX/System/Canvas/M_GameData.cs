@@ -251,7 +251,7 @@ public class M_GameData : MonoBehaviour
         float DiffHeart = totalTimer / 1800f;
 
         float NewHeartLeft = heartLeft + (DiffHeart > 1f ? DiffHeart : 0);
-        int NewTimer=(1800 - (int)((GameTimeStamp - localTimeStamp) + (1800 - localTimer)) % 1800)%1800;
+        int NewTimer=(1800 - (int)((GameTimeStamp - localTimeStamp) + (1800 - localTimer)) % 1800);
         
         if (NewHeartLeft > 5)
         { //多余时间大于满血所需时间，加满血，并设置
@@ -1367,11 +1367,11 @@ public class M_GameData : MonoBehaviour
 
     private static void SetNoAdsTimeStamp()
     {
-        PlayerPrefs.SetString("March3_UnlimitedLivesTimeStamp", M_Functions.GetTimeStamp());
+        PlayerPrefs.SetString("March3_NoAdsTimeStamp", M_Functions.GetTimeStamp());
     }
     private static string GetNoAdsTimeStamp()
     {
-        return PlayerPrefs.GetString("March3_UnlimitedLivesTimeStamp", string.Empty);
+        return PlayerPrefs.GetString("March3_NoAdsTimeStamp", string.Empty);
     }
 
     private static bool CheckNoAdsTimeLeft()
