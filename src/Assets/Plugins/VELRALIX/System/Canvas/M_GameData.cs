@@ -1530,6 +1530,7 @@ public class M_GameData : MonoBehaviour
         string day =((inDaySeconds/(86400)).ToString());
         int ID = int.Parse(day);
 
+        GetTurnRewardCosts();
         SetTurnRewardTime(ID);
     }
 	
