@@ -322,7 +322,8 @@ public class PopupManager : MonoBehaviour
         {
 			Common_Expand.delayCall(this, openGift, 0.382f);
         };
-        Glb<Aux_UnityAndroid>.Inst.showAdInter(Aux_UnityAndroid.PAGE_MAIN, f);
+        if (!Glb<Aux_UnityAndroid>.Inst.showAdInter(Aux_UnityAndroid.PAGE_MAIN, f))
+            f();
     }
     #endregion
 }
