@@ -1,5 +1,6 @@
 // Stand-in for the phone the game runs on: Unity's Android bridge (AndroidJavaClass/AndroidJavaObject) and the
-// Java activity behind "com.unity3d.player.UnityPlayer". No ad is ever ready, analytics calls are taken and dropped,
+// Java activity behind "com.unity3d.player.UnityPlayer". No ad is ever ready (an interstitial that isn't shown
+// answers closed at once), analytics calls are taken and dropped,
 // a purchase answers unpaid (onIapCancel, sent to the game object as Java's UnitySendMessage would). Only a test's own
 // call (Device.PayPurchases, Device.VideoReady) makes a purchase pay or a video be ready.
 using System;
@@ -38,6 +39,10 @@ namespace UnityEngine
 				case "iapBuy":
 					SendToGame("Aux_UnityAndroid", PayPurchases ? "onIapOk" : "onIapCancel", first);
 					return null;
+				case "showAdInter":
+					// no interstitial is ready: none shows, and the activity answers that it is over
+					SendToGame("Aux_UnityAndroid", "onAdInterClosed", first);
+					return false;
 				case "hasAdVideo":
 					return VideoReady;
 				case "showAdVideo":

@@ -322,8 +322,7 @@ public class PopupManager : MonoBehaviour
         {
 			Common_Expand.delayCall(this, openGift, 0.382f);
         };
-        if (!Glb<Aux_UnityAndroid>.Inst.showAdInter(Aux_UnityAndroid.PAGE_MAIN, f))
-            f();
+        Glb<Aux_UnityAndroid>.Inst.showAdInter(Aux_UnityAndroid.PAGE_MAIN, f);
     }
     #endregion
 }
