@@ -104,7 +104,7 @@ namespace Tests
 		[Fact]
 		public void SpecialOfferCountsDownAndBuysGoldAndAnHourOfLives()
 		{
-			Saved(("int", "March3_LastLevel", 8), ("string", "March3_StartTimeStamp", Epoch - 3600));
+			Saved(("int", "March3_LastLevel", 8), ("string", "March3_StartTimeStamp", Epoch - 3610));
 			ToMap();
 			Assert.Equal("22:59", Session.Text("UIHead/Scaler/SpecialOfferButton/TimeLeft"));
 			Session.Click("UIHead/Scaler/SpecialOfferButton");
