@@ -1,6 +1,5 @@
 // Hearts and get more lives, the shop, remove ads and the special offer: no purchase without the billing stand-in paying.
 using System;
-using System.IO;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -17,13 +16,6 @@ namespace Tests
 		static long Epoch => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		// the heart clock: seconds of DateTime.Now, as M_GameData.UpdateHeart counts them
 		static long HeartClock => DateTime.Now.Ticks / 10000000L % 10000000;
-
-		/// <summary>A saved state written before the start: type, key, value.</summary>
-		void Saved(params (string type, string key, object value)[] prefs)
-		{
-			using StreamWriter w = new StreamWriter(PrefsFile);
-			foreach ((string type, string key, object value) in prefs) w.WriteLine(type + "\t" + key + "\t" + value);
-		}
 
 		[Fact]
 		public void ALostLevelTakesAHeartAndGetMoreRefillsIt()

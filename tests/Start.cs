@@ -50,5 +50,12 @@ namespace Tests
 			Engine.Errors.Clear();
 			if (File.Exists(PrefsFile)) File.Delete(PrefsFile);
 		}
+
+		/// <summary>A saved state written before the start: type, key, value.</summary>
+		protected void Saved(params (string type, string key, object value)[] prefs)
+		{
+			using StreamWriter w = new StreamWriter(PrefsFile);
+			foreach ((string type, string key, object value) in prefs) w.WriteLine(type + "\t" + key + "\t" + value);
+		}
 	}
 }
