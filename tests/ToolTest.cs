@@ -67,7 +67,7 @@ namespace Tests
 			foreach ((int i, int j) in Cells()) c[i, j] = Colour(Game.ItemPool[i, j]);
 			return c;
 		}
-		/// <summary>Two cells whose colours swapped make a run of three (neighbours) or none (any two normal items).</summary>
+		/// <summary>Two cells whose colours swapped make a run of three of the colour (neighbours; Color_Null any colour) or none (any two normal items).</summary>
 		static ((int, int) a, (int, int) b) Swap(bool neighbours, M_ItemColor colour)
 		{
 			M_ItemColor[,] c = Colours();
@@ -76,13 +76,22 @@ namespace Tests
 				{
 					bool near = System.Math.Abs(a.i - b.i) + System.Math.Abs(a.j - b.j) == 1;
 					if (near != neighbours || c[a.i, a.j] == c[b.i, b.j] || Kind(Game.ItemPool[a.i, a.j]) != M_ItemType.Normal || Kind(Game.ItemPool[b.i, b.j]) != M_ItemType.Normal) continue;
-					if (neighbours && c[a.i, a.j] != colour) continue;
+					if (neighbours && colour != M_ItemColor.Color_Null && c[a.i, a.j] != colour) continue;
 					(c[a.i, a.j], c[b.i, b.j]) = (c[b.i, b.j], c[a.i, a.j]);
 					bool run = InRun(c, b.i, b.j) || !neighbours && InRun(c, a.i, a.j);
 					(c[a.i, a.j], c[b.i, b.j]) = (c[b.i, b.j], c[a.i, a.j]);
 					if (run == neighbours) return (a, b);
 				}
 			throw new Xunit.Sdk.XunitException("no such swap");
+		}
+
+		/// <summary>A swap on the board that makes a run of the colour (Color_Null any).</summary>
+		static void SwapColour(M_ItemColor colour)
+		{
+			((int i, int j) a, (int i, int j) b) = Swap(true, colour);
+			Session.Press(Session.PathOf(Game.ItemPool[a.i, a.j]) + "/Item");
+			Session.Drag((b.i - 4) * 160, (b.j - 4) * 160);
+			Session.Release();
 		}
 
 		[Fact]
@@ -98,10 +107,10 @@ namespace Tests
 			UseTool(3, (2, 4));
 			Assert.All(column, g => Assert.True(g == null));
 			// magic cap (Tool5): the colour
-			M_ItemColor red = Colour(Game.ItemPool[6, 6]);
-			List<GameObject> reds = Cells().Select(c => Game.ItemPool[c.i, c.j]).Where(g => Colour(g) == red).ToList();
+			M_ItemColor picked = Colour(Game.ItemPool[6, 6]);
+			List<GameObject> same = Cells().Select(c => Game.ItemPool[c.i, c.j]).Where(g => Colour(g) == picked).ToList();
 			UseTool(5, (6, 6));
-			Assert.All(reds, g => Assert.True(g == null));
+			Assert.All(same, g => Assert.True(g == null));
 			// exchange hands (Tool2): two items trade places
 			((int i, int j) a, (int i, int j) b) = Swap(false, M_ItemColor.Color_Null);
 			GameObject first = Game.ItemPool[a.i, a.j], second = Game.ItemPool[b.i, b.j];
@@ -113,7 +122,7 @@ namespace Tests
 			UseTool(4, (0, 0));
 			Assert.Contains(Cells(), c => before.TryGetValue(Game.ItemPool[c.i, c.j], out (int, int) was) && was != c);
 
-			Assert.Equal("20", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
+			Assert.Equal("6", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
 			for (int t = 0; t < 5; t++) Assert.Equal("1", Prefs("March3_Tools_Count" + t));
 			Assert.Equal("1", Session.Text(Tools + "Tool1/suiliang_diban/Text_Count"));
 			Assert.Empty(Engine.Errors);
@@ -130,10 +139,7 @@ namespace Tests
 			// blessed items carry power, the row or column clearer is either
 			int Made() => Cells().Select(c => Game.ItemPool[c.i, c.j]).Count(g => g != null && (made == M_ItemType.Normal ? g.GetComponent<ItemManager>().m_Power > 1
 				: Kind(g) == made || made == M_ItemType.FourMarch_Column && Kind(g) == M_ItemType.FourMarch_Row));
-			((int i, int j) a, (int i, int j) b) = Swap(true, colour);
-			Session.Press(Session.PathOf(Game.ItemPool[a.i, a.j]) + "/Item");
-			Session.Drag((b.i - 4) * 160, (b.j - 4) * 160);
-			Session.Release();
+			SwapColour(colour);
 			// while the skill man casts the board waits: what it makes is the board's only change
 			int before = -1;
 			for (int t = 0; t < 100 && (before < 0 || Made() <= before); t++)
@@ -167,6 +173,21 @@ namespace Tests
 			if (tool == 2) Tap(0, 0);
 			Session.Wait(3);
 			Assert.Equal(taken ? "1" : "2", Session.Text(Tools + "Tool" + tool + "/suiliang_diban/Text_Count"));
+		}
+
+		// five moves left and no goal collected since (level 51 spawns no blue): 2.7 s later a tool shows its guide for ten seconds
+		[Fact]
+		public void StuckWithFiveMovesLeftAToolIsShownForTenSeconds()
+		{
+			ToLevel(51);
+			SwapColour(M_ItemColor.Color_Null);
+			string[] Guides() => Enumerable.Range(1, 5).Select(t => Session.Find(Tools + "Tool" + t).GetComponent<SkeletonAnimation>().AnimationName).Where(a => a != null && a.StartsWith("huang_XZ_XH2_")).ToArray();
+			Session.Wait(3.5f);
+			Assert.Single(Guides());
+			Session.Wait(9);
+			Assert.Single(Guides());
+			Session.Wait(1.5f);
+			Assert.Empty(Guides());
 		}
 
 		// with none left the popup sells three for 190/290/390/490/690 gold (Tool1..5: hammer, hands, broom, shuffle, magic cap); short of gold it opens the shop

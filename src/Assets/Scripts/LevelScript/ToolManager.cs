@@ -491,7 +491,7 @@ public class ToolManager : MonoBehaviour {
                 if(isGuiding)
                 ResetAnimation();
 
-			},10);
+			},10f);
 		}
 	}
 }
