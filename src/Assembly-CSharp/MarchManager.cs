@@ -126,7 +126,7 @@ public class MarchManager : MonoBehaviour
         System.Collections.ArrayList m_SpecialToolList = new System.Collections.ArrayList(16);
         System.Collections.ArrayList m_BossMarchList = new System.Collections.ArrayList(16);
 
-        if (!m_gamePlay.isHarvest && m_typeCur < M_ItemType.FiveMarch && m_typeTar < M_ItemType.FiveMarch
+        if (!m_gamePlay.isHarvest && m_typeCur <= M_ItemType.FiveMarch && m_typeTar <= M_ItemType.FiveMarch
             && (m_typeCur > M_ItemType.Normal && m_typeTar > M_ItemType.Normal
                 || m_typeCur == M_ItemType.FiveMarch && m_typeTar != M_ItemType.Dragon
                 || m_typeTar == M_ItemType.FiveMarch && m_typeCur != M_ItemType.Dragon))
