@@ -1,4 +1,5 @@
 // The player's view of the level's 9x9 board: a line a row, top row first.
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -47,6 +48,8 @@ namespace Player
 				else c = '?';
 			}
 			if (floor != null) f = State(floor);
+			// the hint: the items of a possible swap play HintStart, then HintLoop
+			if (item != null && f == ' ' && item.GetComponentsInChildren<Animation>().Any(a => a.IsPlaying("HintStart") || a.IsPlaying("HintLoop"))) f = '*';
 			return new string(new[] { c, k, f });
 		}
 
