@@ -70,7 +70,7 @@ namespace Tests
 			for (float t = 0; t < seconds && !done(); t += 0.1f) Session.Wait(0.1f);
 			return done();
 		}
-		static bool Playing(M_GameState state) => M_GamePlay.Instance != null && M_GamePlay.Instance.m_gameState == state;
+		static bool InState(M_GameState state) => M_GamePlay.Instance != null && M_GamePlay.Instance.m_gameState == state;
 
 		/// <summary>Level 3: the hint, a swap that goes back, then the one that lines up three greens and spends the only move.</summary>
 		[Fact]
@@ -93,7 +93,7 @@ namespace Tests
 			Assert.Equal(new[] { R, V, O, Y }, new[] { Colour(3, 4), Colour(3, 5), Colour(4, 4), Colour(6, 4) });
 			Assert.All(new[] { Colour(3, 6), Colour(4, 5), Colour(5, 4) }, c => Assert.Contains(c, new[] { V, O }));
 			Assert.Equal("0", Session.Text(Steps));
-			Assert.True(Until(() => Playing(M_GameState.waitToReset), 3));   // no move left: the board is shuffled
+			Assert.True(Until(() => InState(M_GameState.waitToReset), 3));   // no move left: the board is shuffled
 			Session.Wait(2);
 			Assert.Equal("3/50", Session.Text(Goal));
 			int score = LevelManager.Instance.m_scoreInLevel;
@@ -118,7 +118,7 @@ namespace Tests
 			{
 				Session.Wait(2);
 				int[] s = FindSwap((c, across, down) => c == R) ?? FindSwap((c, across, down) => true);
-				if (Playing(M_GameState.playing) && s != null) Swap(s[0], s[1], s[2], s[3]);
+				if (InState(M_GameState.playing) && s != null) Swap(s[0], s[1], s[2], s[3]);
 			}
 			Assert.True(Until(() => Session.Find(Victory + button) != null));
 
