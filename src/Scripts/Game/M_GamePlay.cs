@@ -1103,7 +1103,7 @@ public class M_GamePlay : MonoBehaviour
 			case M_ItemType.FourMarch_Row:	//FourMarch_row:
 				m_CurrentMultyItems.Add(new Vector2(datas[2], datas[3]));
 				break;
-			case M_ItemType.FiveMarch://fiveMarch:
+			case (M_ItemType)1://fiveMarch:
 				m_CurrentMultyItems.Add(new Vector2(datas[2], datas[3]));
 				m_FiveMarchPoses.Add(new Vector2(datas[2], datas[3]));
 				break;
