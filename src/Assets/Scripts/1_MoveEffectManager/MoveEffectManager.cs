@@ -402,6 +402,12 @@ public class MoveEffectManager : MonoBehaviour {
 			yield return 0;
 			if (m_levelManager.isModBoss && m_targetPos == m_gamePlay.m_BossCenter){
 				bool isHurt = false;
+				if (--m_levelManager.BossBloodRest > 0){
+					m_levelManager.m_bossManager.BeHurt();
+				}else if (m_levelManager.BossBloodRest == 0){
+					m_levelManager.m_bossManager.BeKilled(false);
+					m_levelManager.EndLevel("Level Complete!", true);
+				}
 				switch (n){
 				case 1:
 					GameObject m_newItem0 = (GameObject)Instantiate(m_levelManager.RandomItem(),
@@ -894,7 +900,6 @@ public class MoveEffectManager : MonoBehaviour {
 	}
 
 	public void checkSquare(Vector2 m_pos,bool isScorched){
-		isScorched = false;
 		SquareManager m_squareManager = FloorPool[Mathf.RoundToInt(m_pos.x),Mathf.RoundToInt(m_pos.y)];
 		Quaternion rot = Quaternion.Euler(0,180 * M_Functions.RandomInt(2),0);
 		GameObject m_IceBreakEffect = null;
