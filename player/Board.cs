@@ -16,7 +16,7 @@ namespace Player
 			return true;
 		}
 
-		/// <summary>Each cell as item colour, item kind and cell state, e.g. "R- " a red row-clearer, "B ~" a blue item in ice; null outside a level.</summary>
+		/// <summary>Each cell as item colour, item kind and cell state, e.g. "R- " a red row-clearer, "B ~" a blue item in ice, "G22" a green item of power 2 in two layers of ice; null outside a level.</summary>
 		public static string Print()
 		{
 			M_GamePlay p = M_GamePlay.Instance;
@@ -42,7 +42,10 @@ namespace Player
 					int colour = (int)m.m_Color;
 					c = colour > 100 ? char.ToLower(Colours[colour - 100]) : colour < Colours.Length ? Colours[colour] : '?';
 					k = Kind(m.ItemType);
+					if (k == ' ' && m.m_Power > 1) k = (char)('0' + Mathf.Min(m.m_Power, 9));   // a powered item (blessing, magic grass)
 					if (m.ItemType >= M_ItemType.Stone && Strength(m, floor) > 0) c = (char)('0' + Mathf.Min(Strength(m, floor), 9));
+					if (m.ItemType == M_ItemType.Dragon) c = (char)('1' + (m.m_Color - M_ItemColor.Color_Dragon1));   // egg, cracked egg, dragon
+					if (m.m_Color == M_ItemColor.Color_specail_Scoreched) c = '^';
 				}
 				else c = '?';
 			}
@@ -84,12 +87,16 @@ namespace Player
 
 		static char State(SquareManager s)
 		{
+			if ((int)s.SquareState >= (int)M_SquareState.PassObj_Bossin) return LevelManager.Instance.isModBoss ? 'M' : '?';   // under the boss, under a cloud
 			if (s.isEmpty || s.SquareState == M_SquareState.Empty) return '_';
 			if (s.isLock) return 'L';
+			if (s.SquareState == M_SquareState.ScorchedPlace) return '^';
+			if (s.SquareState == M_SquareState.Cookie1) return 'c';
+			if (s.SquareState == M_SquareState.Cookie2) return 'C';
+			if (s.SquareState >= M_SquareState.Frozen2 && s.SquareState <= M_SquareState.Frozen3) return (char)('2' + (s.SquareState - M_SquareState.Frozen2));
+			if (s.SquareState == M_SquareState.Frozen4) return '4';
 			if (s.isFrozen) return '~';
 			if (s.SquareState == M_SquareState.MagicGrass) return '"';
-			if (s.SquareState == M_SquareState.ScorchedPlace) return '^';
-			if ((int)s.SquareState >= (int)M_SquareState.PassObj_Bossin) return '?';
 			return ' ';
 		}
 	}
