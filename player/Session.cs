@@ -178,7 +178,7 @@ namespace Player
 				{
 					if (Board.IsBoardObject(g)) continue;
 					string text = TextOf(g);
-					bool clickable = g.GetComponents<Component>().Any(c => c is IPointerClickHandler);
+					bool clickable = g.GetComponents<Component>().Any(c => c is EventTrigger || c is UnityEngine.UI.Button);
 					if (text != null || clickable) s.Texts[PathOf(g)] = text ?? "";
 				}
 			foreach (KeyValuePair<string, object> kv in PlayerPrefs.All) s.Prefs[kv.Key] = kv.Value.ToString();

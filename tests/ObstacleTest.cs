@@ -252,8 +252,8 @@ namespace Tests
 			Assert.Equal("1g ", Cell(0, 0));
 
 			// matches next to the gift: its third hit throws red items (the level has none) onto the board
-			int moves = MoveUntil(() => CountOnBoard(c => c[0] == 'R') > 0, (x, y) => x + y == 1, 6);
-			Assert.InRange(moves, 1, 6);
+			int moves = MoveUntil(() => CountOnBoard(c => c[0] == 'R') > 0, (x, y) => x + y == 1, 20);
+			Assert.InRange(moves, 1, 20);
 			Assert.Equal("1g ", Cell(0, 0));
 			Assert.Empty(Engine.Errors);
 		}

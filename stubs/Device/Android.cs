@@ -15,10 +15,8 @@ namespace UnityEngine
 		public static bool PayPurchases;
 		/// <summary>Set by a test only: a rewarded video is ready and plays to its end.</summary>
 		public static bool VideoReady;
-		/// <summary>Every call the game made to the activity: method name and arguments.</summary>
-		public static readonly List<string> Calls = new List<string>();
 
-		static Device() { Engine.resets.Add(() => { PayPurchases = false; VideoReady = false; Calls.Clear(); }); }
+		static Device() { Engine.resets.Add(() => { PayPurchases = false; VideoReady = false; }); }
 
 		// What Java's UnitySendMessage does: the named method of the object that hosts the receiver, on a later frame.
 		internal static void SendToGame(string receiverType, string method, string arg)
@@ -32,7 +30,6 @@ namespace UnityEngine
 
 		internal static object Answer(string method, object[] args)
 		{
-			Calls.Add(method + "(" + string.Join(", ", args ?? new object[0]) + ")");
 			string first = args != null && args.Length > 0 ? Convert.ToString(args[0]) : "";
 			switch (method)
 			{
@@ -84,20 +81,16 @@ namespace UnityEngine
 	// Unity's web request: the game server (game.example) is the in-process stand-in in stubs/GameServer; other hosts answer empty.
 	public class WWW : IDisposable
 	{
-		public readonly string url;
 		public string text { get; }
-		public string error { get; }
 		public bool isDone => true;
 		public float progress => 1;
 		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text ?? "");
 		public Texture2D texture => new Texture2D();
 		public WWW(string url)
 		{
-			this.url = url;
 			if (new Uri(url).Host == "game.example") text = GameServer.Server.Answer(url);
-			else { text = ""; error = "Couldn't resolve host " + new Uri(url).Host; }
+			else text = "";
 		}
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
 		public void Dispose() { }
 	}
 }

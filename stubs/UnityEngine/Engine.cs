@@ -33,7 +33,7 @@ namespace UnityEngine
 		/// <summary>Called with each line the game logs (Debug.Log and errors).</summary>
 		public static Action<string> Log = s => Console.Error.WriteLine(s);
 
-		class Timer { public Object owner; public string method; public float at, repeat; public Action action; public bool dead; }
+		class Timer { public float at; public Action action; }
 
 		// ---- starting afresh, scenes, frames ----
 
@@ -86,7 +86,6 @@ namespace UnityEngine
 		/// <summary>Script execution order, as Unity's project setting: lower runs first.</summary>
 		public static void SetOrder(Type t, int value) => order[t] = value;
 		internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
-		internal static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : null;
 
 		public static void LoadScene(int index)
 		{
@@ -264,7 +263,6 @@ namespace UnityEngine
 				if (b._awoken && active && b._enabled) Call(b, "OnDisable");
 				if (b._awoken) Call(b, "OnDestroy");
 				b.StopAllCoroutines();
-				CancelInvoke(b, null);
 				behaviours.Remove(b);
 			}
 			c._destroyed = true;
@@ -341,7 +339,7 @@ namespace UnityEngine
 			map[src] = g;
 			RectTransform st = (RectTransform)src._transform, gt = (RectTransform)g._transform;
 			gt.localPosition = st.localPosition; gt.localRotation = st.localRotation; gt.localScale = st.localScale;
-			gt.anchorMin = st.anchorMin; gt.anchorMax = st.anchorMax; gt.pivot = st.pivot; gt.sizeDelta = st.sizeDelta;
+			gt.sizeDelta = st.sizeDelta;
 			map[st] = gt;
 			foreach (Component c in src._components)
 			{
@@ -479,28 +477,16 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c._done);
 		}
 
-		internal static void Later(float t, Action a) => timers.Add(new Timer { at = Time.time + t, action = a, repeat = -1 });
-
-		internal static void Invoke(MonoBehaviour b, string method, float t, float repeat) =>
-			timers.Add(new Timer { owner = b, method = method, at = Time.time + t, repeat = repeat });
-		internal static void CancelInvoke(MonoBehaviour b, string method)
-		{
-			foreach (Timer t in timers) if (t.owner == (Object)b && (method == null || t.method == method)) t.dead = true;
-		}
-		internal static bool IsInvoking(MonoBehaviour b, string method) =>
-			timers.Any(t => !t.dead && t.owner == (Object)b && (method == null || t.method == method));
+		internal static void Later(float t, Action a) => timers.Add(new Timer { at = Time.time + t, action = a });
 
 		static void RunTimers()
 		{
 			foreach (Timer t in timers.OrderBy(x => x.at).ToList())
 			{
-				if (t.dead || Time.time < t.at - 1e-4f) continue;
-				if (t.repeat > 0) t.at += t.repeat; else t.dead = true;
-				if (t.action != null) Guard(t.action);
-				else if (!Object.IsNull(t.owner)) Message((MonoBehaviour)t.owner, t.method, null);
-				else t.dead = true;
+				if (Time.time < t.at - 1e-4f) continue;
+				timers.Remove(t);
+				Guard(t.action);
 			}
-			timers.RemoveAll(t => t.dead);
 		}
 	}
 }

@@ -52,9 +52,6 @@ namespace UnityEngine.Events
 			persistentCalls.Add(new PersistentCall { target = target, method = method });
 		public void AddPersistentListener(Object target, string method, object argument) =>
 			persistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument, hasArgument = true });
-		public int GetPersistentEventCount() => persistentCalls.Count;
-		public string GetPersistentMethodName(int i) => persistentCalls[i].method;
-		public void RemoveAllListeners() => (listeners ??= new List<Delegate>()).Clear();
 
 		protected void Fire(object arg, bool hasArg, Action<Delegate> call)
 		{

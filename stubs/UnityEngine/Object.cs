@@ -9,21 +9,9 @@ namespace UnityEngine
 {
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } public AddComponentMenu(string m, int o) { } }
-	[AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string m) { } }
 
 	public class Object
 	{
@@ -106,7 +94,6 @@ namespace UnityEngine
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => !_destroyed && _activeSelf && !IsAsset && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
 		internal bool IsAsset => _transform.root.gameObject._asset;
-		public bool isStatic;
 
 		public void SetActive(bool value)
 		{
@@ -143,11 +130,6 @@ namespace UnityEngine
 			if (c == null && !_destroyed && typeof(Component).IsAssignableFrom(t) && Engine.Concrete(t) != null) c = AddComponent(t);
 			return c;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components) if (!c._destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() => _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -162,15 +144,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) =>
 			Engine.Walk(this, includeInactive).SelectMany(g => g._components).Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t._parent)
-			{
-				Component c = t.gameObject.Find(typeof(T));
-				if (c != null) return (T)(object)c;
-			}
-			return default;
-		}
 
 		public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
@@ -181,10 +154,6 @@ namespace UnityEngine
 			foreach (Component c in _components.ToArray())
 				if (c is MonoBehaviour m && !c._destroyed) got |= Engine.Message(m, method, value);
 			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + method + " has no receiver on " + name);
-		}
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject g in Engine.Walk(this, false).ToArray()) g.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// Finds only objects that exist and are active; a path with '/' walks from a root.
@@ -204,7 +173,6 @@ namespace UnityEngine
 			}
 			return Engine.Roots().SelectMany(r => Engine.Walk(r, false)).FirstOrDefault(g => g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			Engine.Roots().SelectMany(r => Engine.Walk(r, false)).Where(g => g.tag == tag).ToArray();
@@ -219,19 +187,15 @@ namespace UnityEngine
 		public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 		public bool CompareTag(string t) => _gameObject.tag == t;
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();
-		public Component GetComponent(Type t) => _gameObject.GetComponent(t);
-		public Component GetComponent(string t) => _gameObject.GetComponent(t);
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 		public void SendMessage(string method) => _gameObject.SendMessage(method);
 		public void SendMessage(string method, object value) => _gameObject.SendMessage(method, value);
 		public void SendMessage(string method, object value, SendMessageOptions o) => _gameObject.SendMessage(method, value, o);
 		public void SendMessage(string method, SendMessageOptions o) => _gameObject.SendMessage(method, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => _gameObject.BroadcastMessage(method, value, o);
 	}
 
 	public class Behaviour : Component
@@ -256,9 +220,6 @@ namespace UnityEngine
 		internal bool _awoken, _started;
 		internal int _order;
 		internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
-		public bool useGUILayout;
-
-		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -268,18 +229,11 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started"); return null; }
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in _coroutines) if (c._root == routine) c.Stop(); }
 		public void StopCoroutine(Coroutine routine) => routine?.Stop();
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in _coroutines) if (c._name == methodName) c.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in _coroutines.ToArray()) c.Stop(); }
 
-		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
 	}
 
 	public class YieldInstruction { }
@@ -291,29 +245,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> _p;
-		public WaitUntil(Func<bool> p) { _p = p; }
-		public override bool keepWaiting => !_p();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> _p;
-		public WaitWhile(Func<bool> p) { _p = p; }
-		public override bool keepWaiting => _p();
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -341,7 +272,6 @@ namespace UnityEngine
 				case Coroutine c: return !endOfFrame && c._done;
 				case AsyncOperation a: return !endOfFrame && a.isDone;
 				case WWW w: return !endOfFrame && w.isDone;
-				case CustomYieldInstruction cy: return !endOfFrame && !cy.keepWaiting;
 				default: return !endOfFrame;
 			}
 		}
@@ -364,8 +294,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator e2 && !(y is CustomYieldInstruction)) { _stack.Push(e2); continue; }
-				if (y is CustomYieldInstruction cy) { if (!cy.keepWaiting) continue; _wait = cy; return; }
+				if (y is IEnumerator e2) { _stack.Push(e2); continue; }
 				_wait = y;
 				if (y is WaitForSeconds w) _until = Time.time + w._seconds;
 				return;

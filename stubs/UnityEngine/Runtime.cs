@@ -13,11 +13,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time => _time;
 		public static float deltaTime => Engine.Step * timeScale;
-		public static float unscaledTime => _unscaled;
-		public static float unscaledDeltaTime => Engine.Step;
 		public static float realtimeSinceStartup => _unscaled;
-		public static float timeSinceLevelLoad => _time;
-		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float step) { _time += step * timeScale; _unscaled += step; frameCount++; }
 		internal static void Reset() { _time = _unscaled = 0; frameCount = 0; timeScale = 1; }
@@ -30,11 +26,8 @@ namespace UnityEngine
 	{
 		// The game runs as on its phone, never in an editor.
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static string version = "1.0";
 		public static int targetFrameRate = 30;
-		public static bool runInBackground;
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath => Directory.GetCurrentDirectory();
 		public static string dataPath => AppContext.BaseDirectory;
@@ -43,7 +36,6 @@ namespace UnityEngine
 		/// <summary>The addresses the game asked to open (a browser or store page), newest last.</summary>
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() => Debug.Log("Application.Quit");
 
 		public static void LoadLevel(string name) => Engine.RequestScene(Engine.SceneIndex(name), null);
 		public static void LoadLevel(int index) => Engine.RequestScene(index, null);
@@ -61,36 +53,25 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public static class Screen
 	{
 		public static int width = 1080;
 		public static int height = 1920;
-		public static float dpi = 320;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
 	}
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input
 	{
 		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; set; }
-		public static bool multiTouchEnabled = true;
-		public static int touchCount => 0;
 		public static bool GetMouseButton(int b) => held[b];
 		public static bool GetMouseButtonDown(int b) => down[b];
 		public static bool GetMouseButtonUp(int b) => up[b];
 		public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-		public static bool GetKey(KeyCode k) => keysDown.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => false;
 		public static float GetAxis(string name) => 0;
 
 		/// <summary>The player's hand: a mouse button goes down or up for the next frame.</summary>
@@ -109,17 +90,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Engine.Log(Text(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Engine.Log("Warning: " + Text(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) { Engine.Errors.Add(Text(message)); Engine.Log("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception e) { Engine.Errors.Add(e.ToString()); Engine.Log("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void Break() { }
 		public static ILogger logger { get; } = new Logger();
 		static string Text(object m) => m == null ? "Null" : m.ToString();
 	}
@@ -179,7 +152,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteKey(string key) { values.Remove(key); dirty = true; }
 		public static void DeleteAll() { values.Clear(); dirty = true; }
 		public static void Save() { dirty = true; Flush(); }
@@ -217,9 +189,6 @@ namespace UnityEngine
 			}
 			return cache[(path, asked)] = o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public class TextAsset : Object
@@ -228,119 +197,76 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { _text = text; }
 		public string text => _text;
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(_text);
 		public override string ToString() => _text;
 	}
 
-	public class Texture : Object { public int width = 2, height = 2; }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4 }
+	public class Texture : Object { }
+	public enum TextureFormat { RGB24 = 3 }
 	// Nothing is drawn: a screenshot reads a blank picture.
 	public class Texture2D : Texture
 	{
 		public Texture2D() { }
-		public Texture2D(int w, int h) { width = w; height = h; }
-		public Texture2D(int w, int h, TextureFormat format, bool mipmap) { width = w; height = h; }
-		public bool LoadImage(byte[] data) => true;
+		public Texture2D(int w, int h, TextureFormat format, bool mipmap) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public byte[] EncodeToPNG() => new byte[0];
 		public void Compress(bool highQuality) { }
 	}
-	public class UnityException : Exception
-	{
-		public UnityException() { }
-		public UnityException(string message) : base(message) { }
-	}
-	public class Sprite : Object
-	{
-		public Texture2D texture = new Texture2D();
-		public Rect rect => new Rect(0, 0, texture.width, texture.height);
-		public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t, name = t?.name };
-	}
-	public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
+	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+	public class Sprite : Object { }
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Shader shader;
-		public Texture mainTexture;
-		public Material() { }
-		public Material(Shader s) { shader = s; }
-		public Material(Material m) { color = m.color; shader = m.shader; mainTexture = m.mainTexture; }
-		public void SetTexture(int id, Texture t) => mainTexture = t;
-		public void SetTexture(string n, Texture t) => mainTexture = t;
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		public void SetTexture(int id, Texture t) { }
 		public void SetColor(string n, Color c) => colors[n] = c;
 		public Color GetColor(string n) => colors.TryGetValue(n, out Color c) ? c : color;
 		public void SetFloat(string n, float v) { }
 	}
 	public class Font : Object { }
-	public class AudioClip : Object { public float length = 1f; }
-	public class AnimationClip : Object
-	{
-		public float length = 1f;
-		public WrapMode wrapMode;
-		public bool legacy = true;
-	}
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public class AudioClip : Object { }
+	public class AnimationClip : Object { }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
 	// Components that hold their values; nothing is drawn or heard.
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 		Material _material;
 		public Material material { get => _material ?? (_material = new Material()); set => _material = value; }
-		public Material sharedMaterial { get => material; set => material = value; }
-		public Material[] materials { get => new[] { material }; set => material = value.FirstOrDefault(); }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 	public class MeshRenderer : Renderer { }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
 		public float characterSize = 1;
-		public Font font;
-		public TextAnchor anchor;
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake = true;
-		float _until = -1;
-		public bool isPlaying => _until >= 0 && (loop || Time.unscaledTime < _until);
-		public void Play() => _until = Time.unscaledTime + (clip != null ? clip.length : 0);
-		public void Stop() => _until = -1;
-		public void Pause() => _until = -1;
-		public void PlayOneShot(AudioClip c) { }
+		public float volume = 1;
+		public bool loop;
+		public bool isPlaying { get; private set; }
+		public void Play() => isPlaying = true;
+		public void Stop() => isPlaying = false;
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
-	public class AudioListener : Behaviour { public static float volume = 1; public static bool pause; }
-	public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5, fieldOfView = 60, depth;
-		public bool orthographic = true;
-		public Color backgroundColor;
+		public float orthographicSize = 5;
 		public static Camera main => Object.FindObjectOfType<Camera>();
 		// Screen and world map 1:1, the board's centre at the origin.
 		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-		public Vector3 WorldToScreenPoint(Vector3 p) => p;
-		public Vector3 ViewportToWorldPoint(Vector3 p) => new Vector3((p.x - 0.5f) * Screen.width, (p.y - 0.5f) * Screen.height, p.z);
-		public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width + 0.5f, p.y / Screen.height + 0.5f, p.z);
 	}
 
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -349,21 +275,13 @@ namespace UnityEngine
 		public RenderMode renderMode;
 		public Camera worldCamera;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public bool overrideSorting;
-		public float planeDistance = 100, scaleFactor = 1;
 	}
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
-	}
+	public class CanvasGroup : Behaviour { public float alpha = 1; }
 
-	// Legacy animation: clips play for their length on the engine clock; nothing moves.
-	public class Animation : Behaviour, IEnumerable
+	// Legacy animation: clips play for a second on the engine clock; nothing moves.
+	public class Animation : Behaviour
 	{
-		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationState this[string name]
@@ -371,40 +289,28 @@ namespace UnityEngine
 			get
 			{
 				if (!states.TryGetValue(name, out AnimationState s))
-					states[name] = s = new AnimationState { name = name, wrapMode = wrapMode };
+					states[name] = s = new AnimationState { wrapMode = wrapMode };
 				return s;
 			}
 		}
-		public bool isPlaying => states.Values.Any(s => s.playing);
 		public bool IsPlaying(string name) => states.TryGetValue(name, out AnimationState s) && s.playing;
-		public void AddClip(AnimationClip c, string name) { this[name].length = c != null ? c.length : 1; if (clip == null) clip = c; }
-		public void RemoveClip(string name) => states.Remove(name);
-		public int GetClipCount() => states.Count;
-		public AnimationClip GetClip(string name) => states.ContainsKey(name) ? new AnimationClip { name = name, length = states[name].length } : null;
-		public bool Play() => clip != null && Play(clip.name);
+		public void AddClip(AnimationClip c, string name) => _ = this[name];
 		public bool Play(string name)
 		{
-			foreach (AnimationState s in states.Values) s.enabled = false;
+			Stop();
 			AnimationState st = this[name];
 			st.time = 0;
 			st.enabled = true;
 			return true;
 		}
-		public bool Play(PlayMode mode) => Play();
-		public bool Play(string name, PlayMode mode) => Play(name);
-		public void CrossFade(string name) => Play(name);
 		public void CrossFade(string name, float fadeLength) => Play(name);
 		public void Stop() { foreach (AnimationState s in states.Values) s.enabled = false; }
-		public void Stop(string name) { if (states.TryGetValue(name, out AnimationState s)) s.enabled = false; }
-		public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0; }
-		public void Sample() { }
-		public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
 	}
 
 	public class AnimationState
 	{
-		public string name;
-		public float length = 1, weight = 1;
+		const float length = 1;
+		public float weight = 1;
 		public int layer;
 		public WrapMode wrapMode;
 		float _time, _since, _speed = 1;
@@ -414,8 +320,7 @@ namespace UnityEngine
 			get => _enabled;
 			set { float t = time; _enabled = value; time = t; }
 		}
-		public float speed { get => _speed; set { float t = time; _speed = value; time = t; } }
-		public float normalizedSpeed { get => _speed / length; set => speed = value * length; }
+		public float normalizedSpeed { get => _speed / length; set { float t = time; _speed = value * length; time = t; } }
 		public float time
 		{
 			get => _enabled ? _time + (Time.time - _since) * _speed : _time;
@@ -427,45 +332,24 @@ namespace UnityEngine
 			{
 				float n = time / length;
 				if (wrapMode == WrapMode.Loop) return n - Mathf.Floor(n);
-				if (wrapMode == WrapMode.PingPong) return Mathf.PingPong(n, 1);
 				if (wrapMode == WrapMode.ClampForever) return Mathf.Min(n, 1);
 				return n;
 			}
 			set => time = value * length;
 		}
-		internal bool playing => _enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length);
+		internal bool playing => _enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.ClampForever || time < length);
 	}
-	public enum PlayMode { StopSameLayer, StopAll }
-
-	public class ParticleSystem : Component
-	{
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
-		public void Clear() { }
-	}
-
-	public class Gizmos { public static Color color; public static void DrawLine(Vector3 a, Vector3 b) { } }
 
 	public static class GUI
 	{
 		public static bool Button(Rect r, string text) => false;
-		public static void Label(Rect r, string text) { }
 	}
 	public sealed class GUILayoutOption { }
 	public static class GUILayout
 	{
 		public static bool Button(string text, params GUILayoutOption[] o) => false;
-		public static void Label(string text, params GUILayoutOption[] o) { }
 		public static void Space(float pixels) { }
 		public static GUILayoutOption Width(float w) => new GUILayoutOption();
 		public static GUILayoutOption Height(float h) => new GUILayoutOption();
-	}
-
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier => "standin-device-0001";
-		public static string deviceModel => "Android stand-in";
-		public static string operatingSystem => "Android OS 6.0";
 	}
 }

@@ -40,7 +40,6 @@ namespace UnityEngine
 		public int childCount => _children.Count;
 		public Transform GetChild(int i) => _children[i];
 		public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
-		public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 		public void SetSiblingIndex(int i)
 		{
 			if (_parent == null) return;
@@ -49,8 +48,6 @@ namespace UnityEngine
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
 		// A child that the unwritten scene or prefab did not give is created blank (the stand-in's rule for missing content).
 		public Transform Find(string path)
@@ -88,9 +85,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -103,34 +97,11 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(_localRotation) * (p - _localPosition);
 			return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-		public void Translate(Vector3 v) => Translate(v, Space.Self);
-		public void Translate(Vector3 v, Space s) { position += s == Space.World ? v : TransformDirection(v); }
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 e) => Rotate(e, Space.Self);
-		public void Rotate(Vector3 e, Space s)
-		{
-			if (s == Space.Self) _localRotation = _localRotation * Quaternion.Euler(e);
-			else rotation = Quaternion.Euler(e) * rotation;
-		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Rotate(Vector3 axis, float angle) => _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-		public void LookAt(Vector3 target) { Vector3 d = target - position; if (d.sqrMagnitude > 0) rotation = Quaternion.FromToRotation(Vector3.forward, d); }
-		public void LookAt(Transform target) => LookAt(target.position);
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { } }
-		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { } }
-		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public enum Axis { Horizontal, Vertical }
 	}
 }
