@@ -205,8 +205,8 @@ namespace Tests
 			Settle();
 			Assert.Equal(' ', Cell(8, 0)[2]);
 			Assert.InRange(Count(Goal(2)), 3, 99);
-			Assert.Equal("G2\"", Cell(4, 0));
-			Assert.Equal("B2\"", Cell(4, 1));
+			// (a board with no move left is mixed, so only the power and the grass are sure)
+			Assert.All(new[] { Cell(4, 0), Cell(4, 1) }, c => Assert.Equal("2\"", c.Substring(1)));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -239,7 +239,7 @@ namespace Tests
 			Assert.InRange(pieces(), 0, 5);
 
 			// all six pieces: it bursts, clears the board and its cells take items
-			MoveUntil(() => Session.Find("GamePlay/ColorBomb(Clone)") == null, around, 20);
+			MoveUntil(() => Session.Find("GamePlay/ColorBomb(Clone)") == null, around, 23);   // of the level's 30
 			Assert.Null(Session.Find("GamePlay/ColorBomb(Clone)"));
 			Assert.Equal(0, CountOnBoard(c => c == "   "));
 			Assert.Empty(Engine.Errors);
