@@ -19,11 +19,12 @@ namespace Tests
 		const string BuyMoves = "BuyMoves(Clone)/Scaler/Scaler/", Victory = "PopupCanvas_Victory(Clone)/Scaler/Scaler/", Fail = "PopupCanvas_Fail(Clone)/Scaler/Scaler/";
 
 		/// <summary>Saved: level n reached, the gold given, the day's bonus taken; then from the title into level n.</summary>
-		void Play(int level, int gold = 200)
+		void Play(int level, int gold = 200, int seed = 0)
 		{
 			File.WriteAllLines(PrefsFile, new[] { "int\tMarch3_LastLevel\t" + level, "int\tMarch3_PlayerGold\t" + gold, "int\tifIsThePlayerFirstPlay\t0",
 				"int\tTurnRewardTime\t" + M_Functions.GetTimeStampToInt64() / 86400 });
 			ToMap();
+			if (seed != 0) UnityEngine.Random.InitState(seed);   // the map seeds it from the clock
 			PlayLevel(level);
 		}
 
@@ -110,7 +111,7 @@ namespace Tests
 		[InlineData("Button_Close", "MapSence", null)]
 		public void WinHarvestsTheMovesLeft(string button, string scene, string popup)
 		{
-			Play(2);
+			Play(2, seed: 1);   // a board of its own: 1 run in 100 did not reach the victory popup in time
 			// the five-march takes every item of the colour it is swapped with: a red neighbour's if there is one
 			(int x, int y) = new[] { (3, 4), (5, 4), (4, 3), (4, 5) }.Where(p => Colour(p.Item1, p.Item2) == R).DefaultIfEmpty((5, 4)).First();
 			Swap(4, 4, x, y);
