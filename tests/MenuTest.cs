@@ -72,7 +72,7 @@ namespace Tests
 		{
 			Saved(56);
 			ToMap();
-			PlayLevel(56);
+			PlayLevel(56, 1);   // a board of its own: on some the new items fall into more greens
 			Session.Wait(3);
 			Assert.Equal("Swap the candies to match three!", Session.Text(Guide + "HeroUI/GuideText/Text"));
 			Assert.Equal(new Vector3(-240, -640), Session.Find(Guide + "Image_Active").transform.localPosition);
@@ -82,8 +82,7 @@ namespace Tests
 			Assert.Equal("20", Session.Text(Steps));
 			SwapRight(2, 0);
 			Assert.Equal("19", Session.Text(Steps));
-			// three greens, and more when the new items fall into a match of greens
-			Assert.InRange(int.Parse(Session.Text("UIHeadCanvas/Scaler/Head/ConditionFrame/Condition1/NeedCount").Split('/')[0]), 3, 30);
+			Assert.Equal("3/30", Session.Text("UIHeadCanvas/Scaler/Head/ConditionFrame/Condition1/NeedCount"));
 
 			// its next step ends on a tap on its button, not on the dark part
 			Assert.Equal("Collect 30 green candies!", Session.Text(Guide + "HeroUI/GuideText/Text"));

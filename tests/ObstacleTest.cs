@@ -20,8 +20,7 @@ namespace Tests
 			System.IO.File.WriteAllLines(PrefsFile, new[] { "int\tMarch3_LastLevel\t" + level, "int\tMapLevel\t" + level, "int\tMarch3_PlayerGold\t200",
 				"int\tifIsThePlayerFirstPlay\t0", "int\tTurnRewardTime\t" + M_Functions.GetTimeStampToInt64() / 86400 });
 			ToMap();
-			if (seed != 0) UnityEngine.Random.InitState(seed);   // the map seeds it from the clock
-			PlayLevel(level);
+			PlayLevel(level, seed);
 		}
 
 		/// <summary>Waits until the board is still and takes moves again (at most 25 s), looking on at each step.</summary>
@@ -174,7 +173,7 @@ namespace Tests
 		[Fact]
 		public void BombBoxCountsDownEachMoveAndItsBlastLosesTheLevel()
 		{
-			Play(46);
+			Play(46, 1);   // a board of its own: on some the buy-moves popup came later than 10 s
 			Assert.Equal("2b ", Cell(6, 1));
 			Assert.Equal("2b ", Cell(4, 5));
 
@@ -186,7 +185,7 @@ namespace Tests
 
 			// G G Y G away from it: at 0 it blows up, the level is lost with moves left and more moves are offered
 			Swap(2, 0, 3, 0);
-			for (int t = 0; t < 40 && Session.Find("BuyMoves(Clone)") == null; t++) Session.Wait(0.5f);
+			for (int t = 0; t < 20 && Session.Find("BuyMoves(Clone)") == null; t++) Session.Wait(0.5f);
 			Assert.DoesNotContain("b", Cell(4, 5));
 			Assert.Equal("7", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
 			Assert.NotNull(Session.Find("BuyMoves(Clone)"));
@@ -196,7 +195,7 @@ namespace Tests
 		[Fact]
 		public void MagicGrassPowersGoalItemsAndABlueMatchClearsAScorchedPlace()
 		{
-			Play(47);
+			Play(47, 1);   // a board of its own: on some a board with no move left is mixed and the grass's items change colour
 			Assert.Equal("G \"", Cell(4, 0));
 			Assert.Equal("B \"", Cell(4, 1));
 			Assert.Equal('^', Cell(8, 0)[2]);
@@ -206,8 +205,8 @@ namespace Tests
 			Settle();
 			Assert.Equal(' ', Cell(8, 0)[2]);
 			Assert.InRange(Count(Goal(2)), 3, 99);
-			// (a board with no move left is mixed, so only the power and the grass are sure)
-			Assert.All(new[] { Cell(4, 0), Cell(4, 1) }, c => Assert.Equal("2\"", c.Substring(1)));
+			Assert.Equal("G2\"", Cell(4, 0));
+			Assert.Equal("B2\"", Cell(4, 1));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -242,7 +241,7 @@ namespace Tests
 			Assert.InRange(pieces(), 0, 5);
 
 			// all six pieces: it bursts, clears the board and its cells take items
-			MoveUntil(() => Session.Find("GamePlay/ColorBomb(Clone)") == null, around, 23);   // of the level's 30
+			MoveUntil(() => Session.Find("GamePlay/ColorBomb(Clone)") == null, around, 20);
 			Assert.Null(Session.Find("GamePlay/ColorBomb(Clone)"));
 			Assert.Equal(0, CountOnBoard(c => c == "   "));
 			Assert.Empty(Engine.Errors);
@@ -251,12 +250,12 @@ namespace Tests
 		[Fact]
 		public void SantaGiftHitThreeTimesThrowsRedItems()
 		{
-			Play(48);
+			Play(48, 1);   // a board of its own: on some six moves next to the gift are not to be had
 			Assert.Equal("1g ", Cell(0, 0));
 
 			// matches next to the gift: its third hit throws red items (the level has none) onto the board
-			int moves = MoveUntil(() => CountOnBoard(c => c[0] == 'R') > 0, (x, y) => x + y == 1, 20);
-			Assert.InRange(moves, 1, 20);
+			int moves = MoveUntil(() => CountOnBoard(c => c[0] == 'R') > 0, (x, y) => x + y == 1, 6);
+			Assert.InRange(moves, 1, 6);
 			Assert.Equal("1g ", Cell(0, 0));
 			Assert.Empty(Engine.Errors);
 		}

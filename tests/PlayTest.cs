@@ -24,8 +24,7 @@ namespace Tests
 			File.WriteAllLines(PrefsFile, new[] { "int\tMarch3_LastLevel\t" + level, "int\tMarch3_PlayerGold\t" + gold, "int\tifIsThePlayerFirstPlay\t0",
 				"int\tTurnRewardTime\t" + M_Functions.GetTimeStampToInt64() / 86400 });
 			ToMap();
-			if (seed != 0) UnityEngine.Random.InitState(seed);   // the map seeds it from the clock
-			PlayLevel(level);
+			PlayLevel(level, seed);
 		}
 
 		/// <summary>The colour of a plain item at (i, j), 0 for anything else.</summary>

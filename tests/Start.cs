@@ -33,9 +33,10 @@ namespace Tests
 
 		protected const string Popup = "PopupCanvas(Clone)/Scaler/Scaler/Background_Level";
 
-		/// <summary>From the map, level n's popup and its Play, through the loading screen into the level.</summary>
-		protected void PlayLevel(int n)
+		/// <summary>From the map, level n's popup and its Play, through the loading screen into the level (on the board of a seed, if one is given).</summary>
+		protected void PlayLevel(int n, int seed = 0)
 		{
+			if (seed != 0) UnityEngine.Random.InitState(seed);   // the map seeds it from the clock
 			Session.Click(LevelButton(n));
 			Session.Wait(1);
 			Session.Click(Popup + "/Play");
