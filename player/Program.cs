@@ -50,7 +50,10 @@ namespace Player
 					object r = Session.Call(arg(1), arg(2), w.Skip(3).ToArray());
 					if (r != null) Console.WriteLine("= " + r);
 					break;
-				case "press": Session.Press(arg(1)); break;
+				case "press":
+					if (w.Count > 2) Session.Press((int)num(1), (int)num(2));
+					else Session.Press(arg(1));
+					break;
 				case "drag": Session.Drag(num(1), num(2)); break;
 				case "release": Session.Release(); break;
 				case "key": Session.Key(arg(1)); break;

@@ -73,31 +73,54 @@ namespace Player
 				}
 			throw new ArgumentException("No public method " + method + " with " + args.Length + " argument(s) on " + path);
 		}
-		static object Convert(string s, Type t) =>
-			t.IsEnum ? Enum.Parse(t, s) : t == typeof(string) ? s : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+		static object Convert(string s, Type t)
+		{
+			try { return t.IsEnum ? Enum.Parse(t, s) : t == typeof(string) ? s : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture); }
+			catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException) { throw new ArgumentException("'" + s + "' is not a " + t.Name); }
+		}
 
-		/// <summary>Mouse down on an object (its OnMouseDown), the pointer at its position; then a frame runs.</summary>
+		/// <summary>Mouse down on an object (its OnMouseDown, and the pointer down of a UI object), the pointer at its position; then a frame runs.</summary>
 		public static void Press(string path)
 		{
 			pressed = Need(path);
 			Input.mousePosition = pressed.transform.position;
 			Input.SetMouseButton(0, true);
 			pressed.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			EventSystem.Press(pressed);
 			Engine.Frame();
 		}
 
-		/// <summary>The pointer moves to world x, y with the button held; a frame runs.</summary>
+		/// <summary>Mouse down on the board's cell (column c, row r, 0..8 from the bottom-left): on the object there that the game takes mouse input from.</summary>
+		public static void Press(int c, int r)
+		{
+			GameObject item = M_GamePlay.Instance != null && Application.loadedLevelName == "LevelSence" && c >= 0 && c < 9 && r >= 0 && r < 9 ? M_GamePlay.Instance.ItemPool[c, r] : null;
+			if (item == null) throw new ArgumentException("No item on the board at " + c + " " + r);
+			GameObject target = Engine.Walk(item, false).FirstOrDefault(g => g.GetComponents<MonoBehaviour>().Any(TakesMouse));
+			Press(PathOf(target ?? throw new ArgumentException("Nothing takes the mouse at " + c + " " + r)));
+		}
+		static bool TakesMouse(MonoBehaviour b) =>
+			b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.Name == "OnMouseDown" || m.Name == "OnMouseUp");
+
+		/// <summary>The pointer moves to world x, y with the button held; a frame runs. A UI object pressed is dragged over a few frames, a drag event each.</summary>
 		public static void Drag(float x, float y)
 		{
-			Input.mousePosition = new Vector3(x, y, 0);
-			Engine.Frame();
+			Vector3 from = Input.mousePosition, to = new Vector3(x, y, 0);
+			bool ui = true;
+			for (int i = 1; ui && i <= DragFrames; i++)
+			{
+				Input.mousePosition = from + (to - from) * i / DragFrames;
+				if (!(ui = EventSystem.Drag())) Input.mousePosition = to;
+				Engine.Frame();
+			}
 		}
+		const int DragFrames = 5;
 
-		/// <summary>Mouse up (OnMouseUp of the pressed object); then a frame runs.</summary>
+		/// <summary>Mouse up (OnMouseUp of the pressed object, the pointer up of a UI object); then a frame runs.</summary>
 		public static void Release()
 		{
 			Input.SetMouseButton(0, false);
 			if (pressed != null) pressed.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+			EventSystem.Release();
 			pressed = null;
 			Engine.Frame();
 		}
@@ -145,11 +168,17 @@ namespace Player
 		{
 			if (Board.IsBoardObject(g)) return;
 			Vector3 p = g.transform.localPosition;
-			b.Append(new string(' ', depth * 2)).Append(g.name);
 			string text = TextOf(g);
+			UnityEngine.UI.Image image = g.GetComponents<UnityEngine.UI.Image>().FirstOrDefault();
+			// an image the game hides (a star not earned) is not seen; what it holds is
+			if (image != null && !image.enabled && string.IsNullOrEmpty(text))
+			{
+				foreach (Transform c in g.transform) if (c.gameObject.activeInHierarchy) Tree(b, c.gameObject, depth);
+				return;
+			}
+			b.Append(new string(' ', depth * 2)).Append(g.name);
 			if (!string.IsNullOrEmpty(text)) b.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
 			// the picture an image shows, when the scene or the game named it (a blank one is named after its field)
-			UnityEngine.UI.Image image = g.GetComponents<UnityEngine.UI.Image>().FirstOrDefault();
 			if (image != null && image.enabled && image.sprite != null && image.sprite.name != "sprite") b.Append(" [").Append(image.sprite.name).Append(']');
 			if (p != Vector3.zero) b.Append(" (").Append(p.x.ToString("0.#", CultureInfo.InvariantCulture)).Append(", ").Append(p.y.ToString("0.#", CultureInfo.InvariantCulture)).Append(')');
 			b.AppendLine();

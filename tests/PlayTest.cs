@@ -168,7 +168,7 @@ namespace Tests
 			Session.Click(Fail + button);
 			Session.Wait(8);
 			Assert.Equal(scene, Application.loadedLevelName);
-			if (scene == "LevelSence") Assert.Equal("Level 3", Session.Text("m_PopupCanvas_Start(Clone)/Scaler/Scaler/Background_Level/LevelInfo/Text_Level"));
+			if (scene == "LevelSence") Assert.Equal("Level 3", Session.Text(Popup + "/LevelInfo/Text_Level"));
 			Assert.Empty(Engine.Errors);
 		}
 

@@ -62,7 +62,7 @@ namespace Tests
 		/// <summary>A swap on the board: press the item at cell (i, j), drag to cell (x, y), release.</summary>
 		protected static void Swap(int i, int j, int x, int y)
 		{
-			Session.Press(Session.PathOf(M_GamePlay.Instance.ItemPool[i, j]) + "/Item");
+			Session.Press(i, j);
 			Session.Drag((x - 4) * 160, (y - 4) * 160);
 			Session.Release();
 		}

@@ -42,13 +42,49 @@ namespace UnityEngine.EventSystems
 		/// <summary>The player's tap on an object: pointer enter, down, up, click and exit reach its handlers, as the event system sends them.</summary>
 		public static void Tap(GameObject g)
 		{
-			PointerEventData d = new PointerEventData { position = Input.mousePosition, pressPosition = Input.mousePosition };
-			Send<EventTrigger>(g, h => h.OnPointerEnter(d));
-			Send<EventTrigger>(g, h => h.OnPointerDown(d));
-			Send<EventTrigger>(g, h => h.OnPointerUp(d));
-			Send<EventTrigger>(g, h => h.OnPointerClick(d));
-			Send<UI.Button>(g, h => h.OnPointerClick(d));
-			Send<EventTrigger>(g, h => h.OnPointerExit(d));
+			Press(g);
+			Release();
+		}
+
+		// the pointer held down: the object pressed, its event data, whether a drag has begun
+		static GameObject pressed;
+		static PointerEventData held;
+		static bool dragging;
+
+		/// <summary>The player's press on an object: pointer enter and down reach its handlers.</summary>
+		public static void Press(GameObject g)
+		{
+			pressed = g;
+			dragging = false;
+			held = new PointerEventData { position = Input.mousePosition, pressPosition = Input.mousePosition };
+			Send<EventTrigger>(g, h => h.OnPointerEnter(held));
+			Send<EventTrigger>(g, h => h.OnPointerDown(held));
+		}
+
+		/// <summary>A frame's move of the held pointer: the first begins a drag, each drags, at the pointer's position; false if nothing pressed takes drags.</summary>
+		public static bool Drag()
+		{
+			if (pressed == null || !pressed.GetComponents<EventTrigger>().Any(Live)) return false;
+			held.position = Input.mousePosition;
+			if (!dragging) Send<EventTrigger>(pressed, h => h.OnBeginDrag(held));
+			dragging = true;
+			held.position = Input.mousePosition;
+			Send<EventTrigger>(pressed, h => h.OnDrag(held));
+			return true;
+		}
+
+		/// <summary>The pointer let go: pointer up and click reach the pressed object's handlers, then the end of a drag, then pointer exit.</summary>
+		public static void Release()
+		{
+			GameObject g = pressed;
+			pressed = null;
+			if (g == null) return;
+			held.position = Input.mousePosition;
+			Send<EventTrigger>(g, h => h.OnPointerUp(held));
+			Send<EventTrigger>(g, h => h.OnPointerClick(held));
+			Send<UI.Button>(g, h => h.OnPointerClick(held));
+			if (dragging) Send<EventTrigger>(g, h => h.OnEndDrag(held));
+			Send<EventTrigger>(g, h => h.OnPointerExit(held));
 		}
 	}
 }
