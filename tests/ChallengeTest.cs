@@ -1,6 +1,6 @@
 // Challenge mode, the college pick and card, unlocking the next map, the update prompt and the video-not-ready notice.
 // The level's winner and the player's college come from a saved state: only WebServerHelper's answers write those keys,
-// and nothing in the game calls WebServerHelper.
+// and nothing in the game calls WebServerHelper. A level's challenge panel opens as a scene's button would (ChallengePanel).
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ namespace Tests
 {
 	public class ChallengeTest : GameTest
 	{
-		const string Panel = "PopupCanvas_Victory_Challenge/Scaler/Scaler/Background_Level";
+		const string Panel = "ChallengePanel/Scaler/Scaler/Background_Level", Victory = "PopupCanvas_Victory_Challenge(Clone)/Scaler/Scaler/Background_Level";
 		const string Challenge = "PopupCanvas_Challenge(Clone)/Scaler/Background_Level";
 		const string Slots = "UnlockMap/Scaler/Scaler/Background_Level/FriendNeeds/Friends_InUnlockMap(Clone)";
 		const string Winner = "int March3_LastLevel 39\nint MapLevel 39\nstring March3_WinnerName39 Ben\nint March3_WinnerScore39 300\n" +
@@ -29,7 +29,9 @@ namespace Tests
 			PlayLevel(39);
 			Win();
 			Assert.Equal("3", Prefs("March3_Level39"));
-			Open("PopupCanvas_Victory_Challenge");
+			Assert.Null(Session.Find(Victory));
+			ToMap();
+			OpenPanel();
 			Assert.Equal("Ben", Session.Text(Panel + "/WinnerInfo/Winner_Head/Text_Name"));
 			Assert.Equal("300", Session.Text(Panel + "/WinnerInfo/Winner_Head/Text_Score"));
 
@@ -42,16 +44,17 @@ namespace Tests
 			Assert.True(M_GameData.isChallengeMod);
 			Assert.Equal("300", Session.Text("UIHeadCanvas/Scaler/Head/ProgressBar/Text_Score"));
 
+			// a won challenge ends in the challenge victory popup
 			Win();
-			Open("PopupCanvas_Victory_Challenge");
+			Assert.Null(Session.Find("PopupCanvas_Victory(Clone)"));
 			Session.Wait(5);
 			int score = LevelManager.Instance.m_scoreInLevel;
 			Assert.True(score > 300);
 			// the popup shows the score as it stood when it opened (the last effects may still add to it)
-			Assert.InRange(int.Parse(Session.Text(Panel + "/Score/Text_ScoreCount").Replace(",", "")), 301, score);
-			Assert.NotNull(Session.Find(Panel + "/Stars_lighting/Star1/Evaluate4(Clone)"));
-			Assert.InRange(int.Parse(Session.Text(Panel + "/WinnerInfo/Winner_Head/Text_Score")), 301, score);
-			Session.Click(Panel + "/OK");
+			Assert.InRange(int.Parse(Session.Text(Victory + "/Score/Text_ScoreCount").Replace(",", "")), 301, score);
+			Assert.NotNull(Session.Find(Victory + "/Stars_lighting/Star1/Evaluate4(Clone)"));
+			Assert.InRange(int.Parse(Session.Text(Victory + "/WinnerInfo/Winner_Head/Text_Score")), 301, score);
+			Session.Click(Victory + "/OK");
 			Session.Wait(9);
 			Assert.Equal("MapSence", Application.loadedLevelName);
 			Assert.Empty(Engine.Errors);
@@ -67,8 +70,7 @@ namespace Tests
 		{
 			Saved(Winner + "int March3_IsCollegeOpen " + college + "\nint March3_Level39 " + stars + "\nint March3_IsCollegeActive " + open);
 			ToMap();
-			PlayLevel(39);
-			Open("PopupCanvas_Victory_Challenge");
+			OpenPanel();
 			Assert.Equal(winner, TextAt(Panel + "/WinnerInfo/Winner_Head/Text_Name"));
 			Session.Click(Panel + "/WinnerInfo");
 			Session.Wait(1);
@@ -119,14 +121,17 @@ namespace Tests
 				Session.Click(slot);
 			}
 			Assert.Equal("140", Session.Text("UIHead/Scaler/Head/Golds/Gold_Text"));
-			Assert.Equal(new[] { "1", "1", "1" }, Enumerable.Range(0, 3).Select(i => Prefs("MapUnlockInfo_isBought" + i)));
+			// the third slot unlocks the next map: the lock moves one on, the slots are emptied
+			Assert.Equal("4", Prefs("March3_LockMap"));
+			Assert.Equal("0", Prefs("March3_HelperInLevel"));
+			Assert.Equal(new[] { "0", "0", "0" }, Enumerable.Range(0, 3).Select(i => Prefs("MapUnlockInfo_isBought" + i)));
 			Session.Wait(2);
 			Assert.Null(Session.Find("UnlockMap"));
 
-			// the next start shows the three slots filled
+			// the next start shows the three slots to pay again
 			ToMap();
 			Open("UnlockMap");
-			Assert.Equal(3, Enumerable.Range(1, 3).Count(i => Session.Find(Slots + "#" + i) != null && Session.Find(Slots + "#" + i + "/GoldBar") == null));
+			Assert.Equal(3, Enumerable.Range(1, 3).Count(i => Session.Find(Slots + "#" + i + "/GoldBar") != null));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -167,6 +172,15 @@ namespace Tests
 			Session.Click("VideoNotReady(Clone)/Scaler/Scaler/Background_Level/Exit");
 			Session.Wait(1);
 			Assert.Null(Session.Find("VideoNotReady(Clone)"));
+			// closing the reward popup then gives the reward, and the turntable spins again
+			var before = PlayerPrefs.All.ToDictionary(kv => kv.Key, kv => kv.Value.ToString());
+			Session.Click("PopupReward(Clone)/Scaler/Scaler/Button_Close");
+			Session.Wait(2);
+			Assert.Contains(PlayerPrefs.All, kv => (kv.Key.StartsWith(M_Functions.Tools_Count) || kv.Key.StartsWith("March3_PreItem") || kv.Key == "March3_PlayerGold")
+				&& (!before.TryGetValue(kv.Key, out string old) || old != kv.Value.ToString()));
+			Session.Click("TurnTable/Scaler/Scaler/RewardTable/Button");
+			Session.Wait(10);
+			Assert.NotNull(Session.Find("PopupReward(Clone)/Scaler/Scaler/Background_Level/Open"));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -185,6 +199,14 @@ namespace Tests
 		static void Open(string screen)
 		{
 			Session.Call(screen, "SetActive", "true");
+			Session.Wait(1);
+		}
+
+		/// <summary>Level 39's challenge panel, as a scene's button opens it.</summary>
+		static void OpenPanel()
+		{
+			Session.Call("ChallengePanel", "SetActive", "true");
+			Session.Call("ChallengePanel", "Level_ChallengeManager.initLevel", "39");
 			Session.Wait(1);
 		}
 
@@ -209,7 +231,7 @@ namespace Tests
 				Session.Press(Session.PathOf(g.ItemPool[i, j]) + "/Item");
 				Session.Drag((x - 4) * 160, (y - 4) * 160);
 				Session.Release();
-				for (int t = 0; t < 40 && Session.Find("PopupCanvas_Victory(Clone)") == null; t++) Session.Wait(1);
+				for (int t = 0; t < 40 && Session.Find("PopupCanvas_Victory(Clone)") == null && Session.Find("PopupCanvas_Victory_Challenge(Clone)") == null; t++) Session.Wait(1);
 				Session.Wait(3);
 				return;
 			}

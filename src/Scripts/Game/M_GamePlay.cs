@@ -16,6 +16,7 @@ public class M_GamePlay : MonoBehaviour
 	public GameObject m_LightningHarvest;
 	public GameObject m_Tool;
 	public GameObject m_PopupCanvas_Victory;
+	public GameObject m_PopupCanvas_Victory_Challenge;
 	public GameObject m_PopupCanvas_Fail;
 	public GameObject m_PopupCanvas_Start;
 	public GameObject LoadingCanvas;
@@ -2847,7 +2848,7 @@ public class M_GamePlay : MonoBehaviour
 	public void StartPopupVictory ()
 	{
 		M_GameData.SetLevelScore (M_GameData.getMapLevel (), m_leveManager.m_scoreInLevel);
-		Instantiate (m_PopupCanvas_Victory, Vector2.zero, Quaternion.identity);
+		Instantiate (M_GameData.isChallengeMod ? m_PopupCanvas_Victory_Challenge : m_PopupCanvas_Victory, Vector2.zero, Quaternion.identity);
 	}
 	private void callBack (string result)
     {

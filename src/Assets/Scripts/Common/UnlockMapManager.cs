@@ -89,6 +89,7 @@ public class UnlockMapManager : MonoBehaviour {
     {
         if (M_GameData.GetHelper() >= M_GameData.GetMapUnlockHelperCount())
         {
+            M_GameData.UnlockMap();
             Close();
         }
     }

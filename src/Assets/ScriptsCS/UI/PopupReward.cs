@@ -89,7 +89,6 @@ public class PopupReward : MonoBehaviour {
 				
 			UIMovement.GetInstance().UI_MoveOut(m_transform.gameObject);
 		} else if (go == Button_OpenAds) {
-			isReward = true;
 			if (Glb<Aux_UnityAndroid>.Inst.hasAdVideo(true)) {
 				float delayTime = Vals.Inst._adsVideoAwardDelay;
 				if (Common_Expand.isTimeLock("ads", delayTime)) {
@@ -110,6 +109,7 @@ public class PopupReward : MonoBehaviour {
 					Common_Expand.delayCall (this, endFunc, delayTime);
 				};
 				Glb<Aux_UnityAndroid>.Inst.showAdVideo(showFunc, endFunc);
+				isReward = true;
 				isPlayingAds = true;
 			} else {
 				Instantiate(VideoNotReady, Vector2.zero, Quaternion.identity);
