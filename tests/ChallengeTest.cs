@@ -173,11 +173,10 @@ namespace Tests
 			Session.Wait(1);
 			Assert.Null(Session.Find("VideoNotReady(Clone)"));
 			// closing the reward popup then gives the reward, and the turntable spins again
-			var before = PlayerPrefs.All.ToDictionary(kv => kv.Key, kv => kv.Value.ToString());
+			var before = PrefsNow();
 			Session.Click("PopupReward(Clone)/Scaler/Scaler/Button_Close");
 			Session.Wait(2);
-			Assert.Contains(PlayerPrefs.All, kv => (kv.Key.StartsWith(M_Functions.Tools_Count) || kv.Key.StartsWith("March3_PreItem") || kv.Key == "March3_PlayerGold")
-				&& (!before.TryGetValue(kv.Key, out string old) || old != kv.Value.ToString()));
+			Assert.Contains(PlayerPrefs.All, RewardSince(before));
 			Session.Click("TurnTable/Scaler/Scaler/RewardTable/Button");
 			Session.Wait(10);
 			Assert.NotNull(Session.Find("PopupReward(Clone)/Scaler/Scaler/Background_Level/Open"));

@@ -128,11 +128,10 @@ namespace Tests
 			Assert.Contains(Session.Text(Reward + "Background_Level/Rewards/Text"), new[] { "x1", "x3", "x50", "x150" });
 			Session.Click(Reward + "Background_Level/Open_Ads");
 			Assert.NotNull(Session.Find("VideoNotReady(Clone)"));
-			var before = PlayerPrefs.All.ToDictionary(kv => kv.Key, kv => kv.Value.ToString());
+			var before = PrefsNow();
 			Session.Click(Reward + "Background_Level/Open");
 			Assert.NotNull(Session.Find(Reward + "Background_Level/Text_Claimed"));
-			Assert.Contains(PlayerPrefs.All, kv => (kv.Key.StartsWith(M_Functions.Tools_Count) || kv.Key.StartsWith("March3_PreItem") || kv.Key == "March3_PlayerGold")
-				&& (!before.TryGetValue(kv.Key, out string old) || old != kv.Value.ToString()));
+			Assert.Contains(PlayerPrefs.All, RewardSince(before));
 			gold = int.Parse(Prefs("March3_PlayerGold"));
 			Assert.Equal("x20", Session.Text(Table + "RewardTable/Button/Image_Gold/Text_Gold"));
 			Session.Click(Reward + "Button_Close");

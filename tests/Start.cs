@@ -1,6 +1,7 @@
 // Each test starts the game afresh as the player does, with its own PlayerPrefs file, one test at a time,
 // and acts through the player's input (Player.Session).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Player;
@@ -45,6 +46,11 @@ namespace Tests
 		}
 
 		protected static string Prefs(string key) => PlayerPrefs.All.Where(kv => kv.Key == key).Select(kv => kv.Value.ToString()).FirstOrDefault();
+		protected static Dictionary<string, string> PrefsNow() => PlayerPrefs.All.ToDictionary(kv => kv.Key, kv => kv.Value.ToString());
+		/// <summary>A saved value a turntable reward (a tool, a pre-item or gold) changed since the prefs given.</summary>
+		protected static Predicate<KeyValuePair<string, object>> RewardSince(Dictionary<string, string> before) =>
+			kv => (kv.Key.StartsWith(M_Functions.Tools_Count) || kv.Key.StartsWith("March3_PreItem") || kv.Key == "March3_PlayerGold")
+				&& (!before.TryGetValue(kv.Key, out string old) || old != kv.Value.ToString());
 
 		public void Dispose()
 		{

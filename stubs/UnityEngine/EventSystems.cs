@@ -68,7 +68,7 @@ namespace UnityEngine.EventSystems
 			held.position = Input.mousePosition;
 			if (!dragging) Send<EventTrigger>(pressed, h => h.OnBeginDrag(held));
 			dragging = true;
-			held.position = Input.mousePosition;
+			held.position = Input.mousePosition;   // again: a handler may have changed it (MapsManager scales it)
 			Send<EventTrigger>(pressed, h => h.OnDrag(held));
 			return true;
 		}
