@@ -26,7 +26,7 @@ namespace Tests
 		{
 			Saved(Winner + "int March3_IsCollegeOpen 1");
 			ToMap();
-			PlayLevel(39);
+			PlayLevel(39, 1);
 			Win();
 			Assert.Equal("3", Prefs("March3_Level39"));
 			Assert.Null(Session.Find(Victory));
@@ -39,6 +39,7 @@ namespace Tests
 			Session.Wait(1);
 			Assert.Equal("Ben", Session.Text(Challenge + "/WinnerInfo/Text_Name"));
 			Assert.Equal("Level 39", Session.Text(Challenge + "/Line/Text_Level"));
+			UnityEngine.Random.InitState(1);   // the challenge's board too is a seed's, as PlayLevel's (the map seeds it from the clock)
 			Session.Click(Challenge + "/Challenge");
 			Session.Wait(9);
 			Assert.True(M_GameData.isChallengeMod);
