@@ -228,9 +228,7 @@ namespace Tests
 				bool found = Line();
 				(c[i, j], c[x, y]) = (c[x, y], c[i, j]);
 				if (!found) continue;
-				Session.Press(Session.PathOf(g.ItemPool[i, j]) + "/Item");
-				Session.Drag((x - 4) * 160, (y - 4) * 160);
-				Session.Release();
+				Swap(i, j, x, y);
 				for (int t = 0; t < 40 && Session.Find("PopupCanvas_Victory(Clone)") == null && Session.Find("PopupCanvas_Victory_Challenge(Clone)") == null; t++) Session.Wait(1);
 				Session.Wait(3);
 				return;
