@@ -91,6 +91,14 @@ namespace UnityEngine
 			if (new Uri(url).Host == "game.example") text = GameServer.Server.Answer(url);
 			else text = "";
 		}
+		// a POST: the stand-in server reads the form's fields as it reads the query's
+		public WWW(string url, WWWForm form) : this(url + form.fields) { }
 		public void Dispose() { }
+	}
+
+	public class WWWForm
+	{
+		internal string fields = "";
+		public void AddField(string fieldName, string value) => fields += "&" + Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value);
 	}
 }

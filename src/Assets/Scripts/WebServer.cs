@@ -409,8 +409,10 @@ namespace WEBSERVER
         private IEnumerator _GetFriendsScores(string token)
         {
             //先提交Token
-            string URL_Token = URL_HEAD + Operate_SetToken + AddUserID + M_GameData.GetFBID() + AddToken + token;
-            WWW m_Result_Token = new WWW(URL_Token);
+            string URL_Token = URL_HEAD + Operate_SetToken + AddUserID + M_GameData.GetFBID();
+            WWWForm m_Form_Token = new WWWForm();
+            m_Form_Token.AddField("token", token);
+            WWW m_Result_Token = new WWW(URL_Token, m_Form_Token);
             yield return m_Result_Token;
 
             //再获取分数
