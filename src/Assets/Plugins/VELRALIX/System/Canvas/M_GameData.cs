@@ -1684,7 +1684,7 @@ public class M_GameData : MonoBehaviour
 
 	public static void SetFriendScore(string FBID, int level, int score)
 	{
-		m_FriendsLevelScore.Add("March3_" + FBID + "Lv" + level, score);
+		m_FriendsLevelScore["March3_" + FBID + "Lv" + level] = score;
 	}
 	private static int GetFriendScore(string FBID, int level)
 	{
@@ -1749,6 +1749,11 @@ public class M_GameData : MonoBehaviour
 					}
 					break;
 				}
+			}
+			//first, or without friends: the loop stores no place (counted from 0)
+			if (FBID == GetFBID() && m_FriendLevelScore.rank == 1)
+			{
+				PlayerPrefs.SetInt("March3_PlayerRankInLevel"+level,0);
 			}
 		}
         return m_FriendList;

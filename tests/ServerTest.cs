@@ -1,0 +1,36 @@
+// The game server's data: friends' scores and the player's place among them, the colleges' map ranks, a failed request,
+// a profile picture. Nothing in the game creates WebServerHelper or TestFB: a test adds them and calls them as a caller would.
+using System.Linq;
+using Player;
+using UnityEngine;
+using WEBSERVER;
+using Xunit;
+
+namespace Tests
+{
+	public class ServerTest : GameTest
+	{
+		const string Ranks = "ChallengePanel/Scaler/Scaler/Background_Level/Background/Friends/Panel/Rank/Friends";
+
+		[Fact]
+		public void FriendScoresFetchedAgainRankThePlayerFirst()
+		{
+			// the player had been third on level 1 and has since beaten both friends' scores there
+			Saved(("string", M_Functions.FBID, "2001"), ("int", "March3_Score_Level1", 6000), ("int", "March3_PlayerRankInLevel1", 2));
+			ToMap();
+			WebServerHelper server = WebServerHelper.GetInstance();
+			server.Login("2001", "Dana", "", "100001");
+			server.GetFriendsScores("token");
+			Session.Wait(1);
+			server.GetFriendsScores("token");
+			Session.Wait(1);
+			Session.Call("ChallengePanel", "SetActive", "true");
+			Session.Call("ChallengePanel", "Level_ChallengeManager.initLevel", "1");
+			Session.Wait(1);
+			Assert.Equal(new[] { "6000", "5200", "4800" }, new[] { "", "#2", "#3" }.Select(n => Session.Text(Ranks + "/FriendInRank(Clone)" + n + "/Scores")));
+			// the place the panel centres on, counted from 0
+			Assert.Equal("0", Prefs("March3_PlayerRankInLevel1"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+}
