@@ -32,5 +32,20 @@ namespace Tests
 			Assert.Equal("0", Prefs("March3_PlayerRankInLevel1"));
 			Assert.Empty(Engine.Errors);
 		}
+
+		[Fact]
+		public void AFailedRequestStillAnswersItsCaller()
+		{
+			Start();
+			Device.Offline = true;
+			string joined = null, login = null;
+			WebServerHelper.GetInstance().JoinCollege("2001", "100003", a => joined = a);
+			WebServerHelper.GetInstance().Login("2001", "Dana", "", "100003", a => login = a);
+			Session.Wait(1);
+			Assert.Equal("", joined);
+			Assert.Equal("", login);
+			Assert.Equal(0, (int)M_GameData.GetUserCollege());
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }

@@ -2,7 +2,7 @@
 // Java activity behind "com.unity3d.player.UnityPlayer". No ad is ever ready (an interstitial that isn't shown
 // answers closed at once), analytics calls are taken and dropped,
 // a purchase answers unpaid (onIapCancel, sent to the game object as Java's UnitySendMessage would). Only a test's own
-// call (Device.PayPurchases, Device.VideoReady) makes a purchase pay or a video be ready.
+// call (Device.PayPurchases, Device.VideoReady, Device.Offline) makes a purchase pay, a video be ready or the network fail.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +15,10 @@ namespace UnityEngine
 		public static bool PayPurchases;
 		/// <summary>Set by a test only: a rewarded video is ready and plays to its end.</summary>
 		public static bool VideoReady;
+		/// <summary>Set by a test only: the phone has no network, so a web request fails and its text is empty.</summary>
+		public static bool Offline;
 
-		static Device() { Engine.resets.Add(() => { PayPurchases = false; VideoReady = false; }); }
+		static Device() { Engine.resets.Add(() => { PayPurchases = false; VideoReady = false; Offline = false; }); }
 
 		// What Java's UnitySendMessage does: the named method of the object that hosts the receiver, on a later frame.
 		internal static void SendToGame(string receiverType, string method, string arg)
@@ -78,7 +80,7 @@ namespace UnityEngine
 		public AndroidJavaClass(string className) : base(className) { }
 	}
 
-	// Unity's web request: the game server (game.example) is the in-process stand-in in stubs/GameServer; other hosts answer empty.
+	// Unity's web request: the game server (game.example) is the in-process stand-in in stubs/GameServer; other hosts, and any while offline, answer empty.
 	public class WWW : IDisposable
 	{
 		public string text { get; }
@@ -88,7 +90,7 @@ namespace UnityEngine
 		public Texture2D texture => new Texture2D();
 		public WWW(string url)
 		{
-			if (new Uri(url).Host == "game.example") text = GameServer.Server.Answer(url);
+			if (new Uri(url).Host == "game.example" && !Device.Offline) text = GameServer.Server.Answer(url);
 			else text = "";
 		}
 		// a POST: the stand-in server reads the form's fields as it reads the query's

@@ -72,9 +72,9 @@ namespace WEBSERVER
 
             WWW result = new WWW(URL);
             yield return result;
-            JsonData jd = JsonMapper.ToObject(result.text);
+            JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
 
-            if (jd["res"].ToString() == M_Functions.Success)
+            if (jd != null && jd["res"].ToString() == M_Functions.Success)
             {
                 JsonData jsonItems = jd["data"];
                 int Count = jsonItems.Count;
@@ -149,14 +149,14 @@ namespace WEBSERVER
 
             if (m_callBack != null)
             {
-                JsonData jd = JsonMapper.ToObject(result.text);
+                JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
                 if (isTestMod)
                 {
                     m_callBack("Login:"+result.text);
                 }
                 else
                 {
-                    m_callBack(jd["res"].ToString());
+                    m_callBack(jd != null ? jd["res"].ToString() : string.Empty);
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace WEBSERVER
             string URL = URL_HEAD + Operate_GetColleageInfo;
             WWW result = new WWW(URL);
             yield return result;
-            JsonData jd = JsonMapper.ToObject(result.text);
+            JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
 
             if (result.text != string.Empty)
             {
@@ -229,7 +229,7 @@ namespace WEBSERVER
                 yield return result;
 
                 JsonData jd=new JsonData();
-                jd = JsonMapper.ToObject(result.text);
+                jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
                 if (m_callBack != null)
                 {
                     m_callBack("GetLevelInfo:" + result.text);
@@ -310,7 +310,7 @@ namespace WEBSERVER
 
             if (m_callBack != null)
             {
-                JsonData jd = JsonMapper.ToObject(result.text);
+                JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
                 if (isTestMod)
                 {
                     m_callBack("UploadChallengeInfo:" + result.text);
@@ -335,8 +335,8 @@ namespace WEBSERVER
             WWW result = new WWW(URL);
             yield return result;
 
-            JsonData jd = JsonMapper.ToObject(result.text);
-        if (jd["res"].ToString() == M_Functions.Success)
+            JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
+        if (jd != null && jd["res"].ToString() == M_Functions.Success)
             {
                 int CollegeInt =int.Parse(College)- 100000;
                 Debug.Log("<<<<<<<<<  玩家加入了学院：" + (M_CollegeName)CollegeInt);
@@ -351,7 +351,7 @@ namespace WEBSERVER
                 }
                 else
                 {
-                    m_callBack(jd["res"].ToString());
+                    m_callBack(jd != null ? jd["res"].ToString() : string.Empty);
                 }
             }
         }
@@ -463,7 +463,7 @@ namespace WEBSERVER
         {
             WWW m_Result_SetScores = new WWW(URL);
             yield return m_Result_SetScores;
-            JsonData jd = JsonMapper.ToObject(m_Result_SetScores.text);
+            JsonData jd = m_Result_SetScores.text != string.Empty ? JsonMapper.ToObject(m_Result_SetScores.text) : null;
 
             //---------------------服务器返回是否设置成功 -无回调
         }
