@@ -47,5 +47,18 @@ namespace Tests
 			Assert.Equal(0, (int)M_GameData.GetUserCollege());
 			Assert.Empty(Engine.Errors);
 		}
+
+		[Fact]
+		public void CollegesRankOnAMapByTheLevelsTheyHold()
+		{
+			Start();
+			WebServerHelper.GetInstance().InitCollegeInfo();
+			Session.Wait(1);
+			// on the first map Duggly (100001) and Kilysicy (100003) hold a level each, Hepathet (100005) none
+			M_CollegeName[] colleges = { M_CollegeName.Duggly, M_CollegeName.Kilysicy, M_CollegeName.Hepathet };
+			Assert.Equal(new[] { 1, 1, 0 }, colleges.Select(c => M_GameData.GetScoresInMap(c, M_FightMaps.LuxMagicSchool)));
+			Assert.Equal(new[] { 1, 1, 2 }, colleges.Select(c => M_GameData.GetRankInMap(c, M_FightMaps.LuxMagicSchool)));
+			Assert.Equal(new[] { 1, 1, 2 }, colleges.Select(M_GameData.GetRankOfTotalScore));
+		}
 	}
 }

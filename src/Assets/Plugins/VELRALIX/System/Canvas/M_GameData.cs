@@ -870,11 +870,11 @@ public class M_GameData : MonoBehaviour
 		int TempScore=0;
 		switch(collegeName)
 		{
-		case M_CollegeName.Hepathet : TempScore=Scores_College1[(int)mapIndex];
+		case M_CollegeName.Duggly : TempScore=Scores_College1[(int)mapIndex];
 			break;
-		case M_CollegeName.Duggly : TempScore=Scores_College2[(int)mapIndex];
+		case M_CollegeName.Kilysicy : TempScore=Scores_College2[(int)mapIndex];
 			break;
-		case M_CollegeName.Kilysicy : TempScore=Scores_College3[(int)mapIndex];
+		case M_CollegeName.Hepathet : TempScore=Scores_College3[(int)mapIndex];
 			break;
 		}
 		return TempScore;
@@ -889,11 +889,11 @@ public class M_GameData : MonoBehaviour
 		int ScoreC=Scores_College3[(int)mapIndex];
 		switch(collegeName)
 		{
-		case M_CollegeName.Hepathet : rank=CheckRank(ScoreA,ScoreB,ScoreC);
+		case M_CollegeName.Duggly : rank=CheckRank(ScoreA,ScoreB,ScoreC);
 			break;
-		case M_CollegeName.Duggly : rank=CheckRank(ScoreB,ScoreA,ScoreC);
+		case M_CollegeName.Kilysicy : rank=CheckRank(ScoreB,ScoreA,ScoreC);
 			break;
-		case M_CollegeName.Kilysicy : rank=CheckRank(ScoreC,ScoreB,ScoreA);
+		case M_CollegeName.Hepathet : rank=CheckRank(ScoreC,ScoreB,ScoreA);
 			break;
 		}
 		return rank;
@@ -904,11 +904,11 @@ public class M_GameData : MonoBehaviour
 		int rank=1;
 		if(Score1 > m_Score)
 		{
-			rank--;
+			rank++;
 		}
 		if(Score2 > m_Score && Score2!=Score1)
 		{
-			rank--;
+			rank++;
 		}
 		return rank;
 	}
