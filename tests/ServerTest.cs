@@ -60,5 +60,16 @@ namespace Tests
 			Assert.Equal(new[] { 1, 1, 2 }, colleges.Select(c => M_GameData.GetRankInMap(c, M_FightMaps.LuxMagicSchool)));
 			Assert.Equal(new[] { 1, 1, 2 }, colleges.Select(M_GameData.GetRankOfTotalScore));
 		}
+
+		[Fact]
+		public void AProfilePictureBecomesTheMainTexture()
+		{
+			Start();
+			GameObject picture = new GameObject("Picture");
+			MeshRenderer renderer = picture.AddComponent<MeshRenderer>();
+			picture.AddComponent<TestFB>();
+			Session.Wait(1);
+			Assert.NotNull(renderer.material.mainTexture);
+		}
 	}
 }

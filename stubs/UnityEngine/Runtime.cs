@@ -217,7 +217,7 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public void SetTexture(int id, Texture t) { }
+		public Texture mainTexture;
 		public void SetColor(string n, Color c) => colors[n] = c;
 		public Color GetColor(string n) => colors.TryGetValue(n, out Color c) ? c : color;
 		public void SetFloat(string n, float v) { }
