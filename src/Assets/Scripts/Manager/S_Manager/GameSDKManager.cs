@@ -19,10 +19,10 @@ public class GameSDKManager:MonoBehaviour
 	private static Dictionary<string,int> ng;	
 
 	
-	private int startX = Screen.width/6;
-	private int startY = Screen.height/3;
-	private int width = Screen.width/6*4;
-	private int height = Screen.height/7;
+	private int startX;
+	private int startY;
+	private int width;
+	private int height;
 	
 	public GameSDKManager ()
 	{
@@ -99,6 +99,10 @@ public class GameSDKManager:MonoBehaviour
 	}
 	void Start()
 	{
+		startX = Screen.width/6;
+		startY = Screen.height/3;
+		width = Screen.width/6*4;
+		height = Screen.height/7;
 		if(m_Curtain == null)
 		{
 			m_Curtain = new GameObject("IAPCurtain");
