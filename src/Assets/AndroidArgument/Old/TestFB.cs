@@ -18,6 +18,7 @@ public class TestFB : MonoBehaviour {
 		yield return www;
 		
 		Texture2D m_tex = www.texture;
+		www.Dispose();
 		yield return m_tex;
 		
 		GetComponent<MeshRenderer>().material.mainTexture = m_tex;
