@@ -1,5 +1,5 @@
 // The map's extras: progress after a win (marker, joker gifts, lock cloud), the timed gold pack, the daily bonus, the
-// lucky turntable, pre-level items and the rate-us popup; then the rules they rest on.
+// lucky turntable, pre-level items, the rate-us popup and the head's message button; then the rules they rest on.
 using System;
 using System.Linq;
 using Player;
@@ -198,6 +198,17 @@ namespace Tests
 			Assert.Null(Session.Find("Popup_Fabulous(Clone)"));
 			Assert.Equal("Level 37", Session.Text(Popup + "/LevelInfo/Text_Level"));
 			Assert.NotNull(Session.Find(LevelButton(37) + "/Step"));
+		}
+
+		[Fact]
+		public void MessageButtonOpensTheMessagePanel()
+		{
+			Saved(4);
+			ToMap();
+			Session.Call("UIHead", "HeadInMap.onBtnMsg");
+			Assert.Empty(Engine.Errors);
+			Assert.Equal("MESSAGE", Session.Text("UIHead/m_TitleName"));
+			Assert.Equal(M_Functions.Text_ConnectFacebook, Session.Text("UIHead/m_Text_Locked"));
 		}
 
 		// ---- the rules ----

@@ -48,9 +48,9 @@ public class HeadInMap : MonoBehaviour {
 	private Transform m_ShowButton;
 	private Transform m_lockedInfo;
 	private Transform m_Panel_Message;
-	private Transform m_Panel_College;
-	private GameObject m_Msg_Count;
-	private GameObject m_LockedButton;
+	[SerializeField]private Transform m_Panel_College;
+	[SerializeField]private GameObject m_Msg_Count;
+	[SerializeField]private GameObject m_LockedButton;
 	private GameObject m_MessageButton;
 	private GameObject m_NoMsgText;
 	
@@ -60,10 +60,10 @@ public class HeadInMap : MonoBehaviour {
 	
 	private Vector2 m_origMsgButtonPos;
 	private Vector2 m_origClgButtonPos;
-	private Text m_Text_Locked;
-	private Text m_Text_LockedDiscribe;
-	private Text m_Text_Msg_Count;
-	private Text m_TitleName;
+	[SerializeField]private Text m_Text_Locked;
+	[SerializeField]private Text m_Text_LockedDiscribe;
+	[SerializeField]private Text m_Text_Msg_Count;
+	[SerializeField]private Text m_TitleName;
 	private Color m_Message_Background = new Color( 174f/255 ,135f/255 ,219f/255 );
 	private Color m_Message_N_Mix = new Color( 137f/255,126f/255,145f/255);
 	
