@@ -50,6 +50,23 @@ namespace Tests
 			Assert.Equal("FULL", Session.Text(Heart + "/Heart_Text"));
 		}
 
+		// a second tap on refill while the screen flies off takes no more gold
+		[Fact]
+		public void RefillTappedTwiceCostsOnce()
+		{
+			Saved(("int", "March3_HeartLeft", 3), ("float", "March3_TimeStamp", HeartClock), ("int", "March3_Timer", 1800));
+			ToMap();
+			Session.Click(Heart);
+			Session.Wait(1);
+			Session.Click(GetMoreBg + "/RefillLives");
+			Session.Click(GetMoreBg + "/RefillLives");
+			Assert.Equal("5", Prefs("March3_HeartLeft"));
+			Assert.Equal("120", Prefs("March3_PlayerGold"));
+			Session.Wait(1);
+			Assert.Null(Session.Find("GetMore(Clone)"));
+			Assert.Equal("120", Session.Text(Gold));
+		}
+
 		[Fact]
 		public void ShopGivesNothingUnpaidAndCancelCloses()
 		{

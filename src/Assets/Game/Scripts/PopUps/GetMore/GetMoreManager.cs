@@ -226,6 +226,7 @@ public class GetMoreManager : MonoBehaviour
 
     void moveOut()
     {
+        isEnd = true;
         transform.FindChild("Scaler").FindChild("Curtain").GetComponent<Image>().color = Color.clear;
         try
         {
