@@ -123,6 +123,7 @@ public class LevelInMap : MonoBehaviour
             case M_LevelState.NORMAL_N:
                 In = null;
                 StopName_Stone = M_Functions.Level_Normal_N_out;
+                m_AStone.state.End += new Spine.AnimationState.StartEndDelegate(state_End);
 
                 m_Text_Level.color = Color_Normal_N;
 
@@ -349,6 +350,7 @@ public class LevelInMap : MonoBehaviour
             case M_LevelState.BOSS_N:
 
                 M_GameData.setLevelState(m_levelCount, M_LevelState.BOSS_P);
+                StopName_Stone = M_Functions.Level_BOSS_P_out;
 
 
                 m_AStone.state.SetAnimation(4, M_Functions.Level_BOSS_unlock, false);
@@ -362,6 +364,7 @@ public class LevelInMap : MonoBehaviour
             case M_LevelState.NORMAL_N:
                 gameObject.SetActive(true);
                 M_GameData.setLevelState(m_levelCount, M_LevelState.NORMAL_P);
+                StopName_Stone = M_Functions.Level_Normal_P_out;
 
                 m_AStone.state.SetAnimation(4, M_Functions.Level_Normal_unlock, false);
 
