@@ -30,7 +30,7 @@ public class UIMovement : MonoBehaviour {
         yield return m_animationChips[3];
         m_animationChips[4] = (AnimationClip)Resources.Load("Animations/UI_MoveOut_Popup");
         yield return m_animationChips[4];
-        m_animationChips[5] = (AnimationClip)Resources.Load("Animations/UI_MoveOut_Paper");
+        m_animationChips[5] = (AnimationClip)Resources.Load("Animations/UI_MoveIn_Paper");
         yield return m_animationChips[5];
     }
 
