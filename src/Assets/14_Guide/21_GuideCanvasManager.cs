@@ -304,7 +304,7 @@ public class GuideCanvasManager : MonoBehaviour {
             m_fingerPos=new Vector2(m_fingerPos.x*GameObject.Find("MeunCanvas").transform.localScale.x, m_fingerPos.y/HeightRate*1536f/2800f);
         }
 
-        m_Finger.transform.DOMove(m_fingerPos, time);
+        m_Finger.transform.DOLocalMove(m_fingerPos, time);
 
         yield return new WaitForSeconds(time);
 
