@@ -72,7 +72,7 @@ public class Hero_HarvestManager : MonoBehaviour {
 				m_fadeTime = 0f;
 			}
 			Color color = m_Curtain.color;
-			color.a = color_a * (m_fadeTime/2f); 
+			color.a = color_a * (1f - m_fadeTime/2f); 
 			m_Curtain.color = color;
 		}
 	}
