@@ -53,6 +53,7 @@ public class PopupManager_Fabulous : MonoBehaviour
         }
         else if (go == Button_Fabulous)
         {
+            isEnd = true;
             Application.OpenURL(M_Functions.APPURL);
             Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Fabulous_Click);
             UIMovement.GetInstance().UI_MoveOut_Popup(this.transform.FindChild("Scaler").gameObject);
