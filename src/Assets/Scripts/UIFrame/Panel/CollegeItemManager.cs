@@ -62,7 +62,7 @@ public class CollegeItemManager : MonoBehaviour {
 		}
 
 		m_MapRate.text = Score + t;
-		m_MapRank.text = (mapIndex+1)+string.Empty;
+		m_MapRank.text = rank+string.Empty;
 	}
 
 	private void addListener(GameObject m_obj){
