@@ -51,6 +51,7 @@ public class Map_BgCloud : MonoBehaviour
 
     Graphic[] _guiComps;
     Color[] _guiCompOriColors;
+    float _fadeFactor = -1;
 
 
     void Awake()
@@ -258,7 +259,8 @@ public class Map_BgCloud : MonoBehaviour
         }
 
         disFactor = Mathf.Clamp(disFactor, 0f, 1f);
-        if ( _guiComps.Length == 0 || _guiComps[0].color.a == disFactor) return;
+        if ( _guiComps.Length == 0 || _fadeFactor == disFactor) return;
+        _fadeFactor = disFactor;
 
 
         for (int i=0; i<_guiComps.Length; ++i)
