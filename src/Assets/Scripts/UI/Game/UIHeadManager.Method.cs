@@ -789,7 +789,7 @@ public partial class UIHeadManager : MonoBehaviour
       while (IsSpread ? nowRight > finalRight : nowRight < finalRight)
       {
          nowRight += speed * Time.deltaTime;
-         if (IsSpread && nowRight < finalRight)
+         if (IsSpread ? nowRight < finalRight : nowRight > finalRight)
          {
             nowRight = finalRight;
          }
