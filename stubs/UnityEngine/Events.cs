@@ -53,6 +53,8 @@ namespace UnityEngine.Events
 		public void AddPersistentListener(Object target, string method, object argument) =>
 			persistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument, hasArgument = true });
 
+		public void RemoveAllListeners() => listeners?.Clear();
+
 		protected void Fire(object arg, bool hasArg, Action<Delegate> call)
 		{
 			foreach (PersistentCall p in persistentCalls.ToArray())

@@ -181,7 +181,7 @@ public class Aux_BtnAni : MonoBehaviour
                 }
             };
             foreach ( var tween in _in ){ 
-                tween._onEnd.RemoveListener( fullEndCall ); 
+                tween._onEnd.RemoveAllListeners( ); 
                 tween._onEnd.AddListener( fullEndCall ); 
                 tween.replay();
             }
@@ -211,7 +211,7 @@ public class Aux_BtnAni : MonoBehaviour
                 }
             };
             foreach ( var tween in _out ) { 
-                tween._onEnd.RemoveListener( fullEndCall );  
+                tween._onEnd.RemoveAllListeners( );  
                 tween._onEnd.AddListener( fullEndCall ); 
                 tween.replay( ); 
             }
@@ -239,6 +239,7 @@ public class Aux_BtnAni : MonoBehaviour
 
             foreach( var tween in _click )
             {
+                tween._onEnd.RemoveAllListeners( );
                 tween._onEnd.AddListener( fullEndCall );                  
                 tween.replay();            
             }
