@@ -5,7 +5,7 @@ using CommonCode;
 
 public class UIMovement : MonoBehaviour {
     private static UIMovement instance = null;
-    private AnimationClip[] m_animationChips = new AnimationClip[6];
+    private AnimationClip[] m_animationChips = new AnimationClip[8];
     public static UIMovement GetInstance()
     {
         if (instance == null)
@@ -32,6 +32,10 @@ public class UIMovement : MonoBehaviour {
         yield return m_animationChips[4];
         m_animationChips[5] = (AnimationClip)Resources.Load("Animations/UI_MoveIn_Paper");
         yield return m_animationChips[5];
+        m_animationChips[6] = (AnimationClip)Resources.Load("Animations/UI_MoveIn_Challenge");
+        yield return m_animationChips[6];
+        m_animationChips[7] = (AnimationClip)Resources.Load("Animations/UI_MoveOut_Challenge");
+        yield return m_animationChips[7];
     }
 
 	// Use this for initialization
@@ -215,9 +219,9 @@ public class UIMovement : MonoBehaviour {
         MyDotweenAdd.FadeFrom(go, 0f, 0.5f, Ease.Linear);
         Animation m_Animation = go.AddComponent<Animation>();
         AnimationClip m_clip;
-        if (m_animationChips[3] != null)
+        if (m_animationChips[6] != null)
         {
-            m_clip = m_animationChips[3];
+            m_clip = m_animationChips[6];
         }
         else
         {
@@ -242,9 +246,9 @@ public class UIMovement : MonoBehaviour {
         MyDotweenAdd.FadeTo(go, 0f, 0.9f, Ease.Linear);
         Animation m_Animation = go.GetComponent<Animation>();
         AnimationClip m_clip;
-        if (m_animationChips[4] != null)
+        if (m_animationChips[7] != null)
         {
-            m_clip = m_animationChips[4];
+            m_clip = m_animationChips[7];
         }
         else
         {
