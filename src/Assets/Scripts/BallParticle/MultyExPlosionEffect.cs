@@ -18,6 +18,7 @@ public class MultyExPlosionEffect : MonoBehaviour
     {
         m_animation = GetComponent<SkeletonAnimation>();
 
+        m_animation.state.End -= state_End;
         m_animation.state.End += state_End;
         m_animation.state.Event += state_Event;
     }
@@ -114,6 +115,7 @@ public class MultyExPlosionEffect : MonoBehaviour
         m_animation = GetComponent<SkeletonAnimation>();
         m_animation.state.SetAnimation(1, m_action, false);
 
+        m_animation.state.End -= state_End;
         m_animation.state.End += state_End;
 
         if (m_action == M_Functions.AniamtionAction.lighting_5)
@@ -134,6 +136,7 @@ public class MultyExPlosionEffect : MonoBehaviour
         m_animation = GetComponent<SkeletonAnimation>();
         m_animation.state.SetAnimation(1, m_action, false);
 
+        m_animation.state.End -= state_End;
         m_animation.state.End += state_End;
 
         if (m_action == M_Functions.AniamtionAction.lighting_5)
@@ -165,6 +168,7 @@ public class MultyExPlosionEffect : MonoBehaviour
         }
 		m_animation.state.SetAnimation(1, str, false);
 
+        m_animation.state.End -= state_End;
         m_animation.state.End += state_End;
 
         m_animation.timeScale = UnityEngine.Random.Range(0.9f, 1.1f);
