@@ -10,6 +10,7 @@ public class EvaluateAnim : MonoBehaviour {
 
 		m_aniamtion = GetComponent<SkeletonAnimation>();
 
+		m_aniamtion.state.End -= state_End;
 		m_aniamtion.state.End += state_End;
 
 	}
@@ -36,6 +37,7 @@ public class EvaluateAnim : MonoBehaviour {
 	{
 		m_aniamtion = GetComponent<SkeletonAnimation>();
 		m_aniamtion.state.SetAnimation(1, Name, false);
+		m_aniamtion.state.End -= state_End;
 		m_aniamtion.state.End += state_End;
 	}
 	void state_End(Spine.AnimationState state, int trackIndex)
