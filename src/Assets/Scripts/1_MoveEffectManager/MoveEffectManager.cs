@@ -50,7 +50,7 @@ public class MoveEffectManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (m_ReLiveStones.Count > 0){
-			for(int i = 0;i < m_ReLiveStones.Count;i ++){
+			for(int i = m_ReLiveStones.Count - 1;i >= 0;i --){
 				m_stone = (GameObject)m_ReLiveStones[i];
 				m_pos = m_stone.transform.localPosition / UnitScale + Vector3.one * 4;
 				if (ItemPool[Mathf.RoundToInt(m_pos.x),Mathf.RoundToInt(m_pos.y)] == null){
@@ -1185,7 +1185,7 @@ public class MoveEffectManager : MonoBehaviour {
 	}
 	
 	public void convergeTo(GameObject m_item, Vector2 m_pos,Vector2 m_checkPos,bool IsNewItem,bool isFiveItem){
-		if (m_levelManager.isMod_Scorched && m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_B){
+		if (m_levelManager.isMod_Scorched && m_item != null && m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_B){
 			checkSquare(m_checkPos,true);
 		}else {
 			checkSquare(m_checkPos);
