@@ -1200,7 +1200,7 @@ public class LevelManager : MonoBehaviour
                 k = (k + 1) % 4;
                 bool hasBlock = false;
                 bool rotateVertical = false;
-                if (iniRotate % 2 == 0)
+                if (k % 2 == 0)
                 {
                     for (int i = -1; i < 2; i++)
                     {
@@ -3044,7 +3044,7 @@ public class LevelManager : MonoBehaviour
                         isAssigned = true;
                     }
                 }
-                if (!isAssigned && (r > 0 || (SpecialNeed1 < 1 && SpecialNeed3 < 1)))
+                if (!isAssigned && (r > 0 || SpecialNeed1 < 1))
                 {
                     if ((int)m_Collection2 != 0 && SpecialNeed2 > 0)
                     {
