@@ -286,7 +286,7 @@ public class ToolManager : MonoBehaviour {
 	//恢复其他道具状态
 	public void ReBackTool()
 	{
-		if(m_origLayer != 0)
+		if(m_renderer != null)
 		{
 			m_renderer.sortingOrder = m_origLayer;
 		}
