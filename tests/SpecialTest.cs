@@ -110,5 +110,24 @@ namespace Tests
 			Assert.All(Cells(kept), c => Assert.True(Kept(c)));
 			Assert.Empty(Engine.Errors);
 		}
+
+		/// <summary>Level 41: an item on the board's edge dragged outward past the slide but inside the edge margin swaps with
+		/// nothing: the board and the moves stay.</summary>
+		[Theory]
+		[InlineData(8, 4, 730, 0)]
+		[InlineData(0, 4, -730, 0)]
+		[InlineData(4, 8, 0, 730)]
+		[InlineData(4, 0, 0, -730)]
+		public void EdgeDragOutwardSwapsNothing(int i, int j, float x, float y)
+		{
+			Play(41);
+			Session.Press(i, j);
+			Session.Drag(x, y);
+			Session.Release();
+			Session.Wait(1);
+			Assert.Empty(Engine.Errors);
+			Assert.Equal(before.Cast<GameObject>(), M_GamePlay.Instance.ItemPool.Cast<GameObject>());
+			Assert.Equal("10", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
+		}
 	}
 }

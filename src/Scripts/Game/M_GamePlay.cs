@@ -1279,6 +1279,9 @@ public class M_GamePlay : MonoBehaviour
                 {
                     int distance = (int)(temp.x - currentPositionByPexil.x);//进入这个if里，distance肯定不为0.
                     Vector2 direction = new Vector2((distance / Mathf.Abs(distance)), 0);
+                    if (checkEdgeByIndex(currentPositionByIndex + direction)) {
+                        return;
+                    }
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
@@ -1289,6 +1292,9 @@ public class M_GamePlay : MonoBehaviour
                 {
                     int distance = (int)(temp.y - currentPositionByPexil.y);
                     Vector2 direction = new Vector2(0, (distance / Mathf.Abs(distance)));
+                    if (checkEdgeByIndex(currentPositionByIndex + direction)) {
+                        return;
+                    }
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
