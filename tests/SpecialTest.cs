@@ -129,5 +129,24 @@ namespace Tests
 			Assert.Equal(before.Cast<GameObject>(), M_GamePlay.Instance.ItemPool.Cast<GameObject>());
 			Assert.Equal("10", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
 		}
+
+		/// <summary>Level 41 as a special collection with the first and third goals open: a special dropped in for the third goal
+		/// counts down the third goal and takes the third place; the second goal stays.</summary>
+		[Fact]
+		public void SpecialForTheThirdGoal()
+		{
+			Play(41);
+			LevelManager level = LevelManager.Instance;
+			level.isMod_SpecailCollect = true;
+			level.m_Collection1 = level.m_Collection3 = Collections.Specail_P;
+			(level.SpecialNeed1, level.SpecialNeed2, level.SpecialNeed3) = (20, 0, 20);
+			UnityEngine.Random.InitState(5);   // the refill drops in a special for the third goal
+			Swap(2, 1, 2, 0);
+			Session.Wait(3);
+			Assert.Equal(0, level.SpecialNeed2);
+			Assert.True(level.SpecialNeed3 < 20);
+			Assert.Equal(20 - level.SpecialNeed3, M_GamePlay.Instance.ItemPool.Cast<GameObject>().Count(o => o?.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3));
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }

@@ -2385,6 +2385,9 @@ public class M_GamePlay : MonoBehaviour
 						if (isCollect0) {
 							m_leveManager.SpecialNeed1--;
 							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
+						} else if (isCollect3) {
+							m_leveManager.SpecialNeed3--;
+							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
 						} else {
 							m_leveManager.SpecialNeed2--;
 							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos2;
