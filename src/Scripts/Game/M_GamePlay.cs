@@ -1221,7 +1221,7 @@ public class M_GamePlay : MonoBehaviour
 				if (ItemIndex [i + m, j] == 42) {
 					ItemIndex [i + m, j] = 8;
 				}
-                if (ItemIndex[i + m, j] == ItemIndex[i, j]) {
+                if (ItemIndex[i + m, j] == itemType) {
                     nums++;
                     if (nums > 2) {
                         isItemMarch = true;
@@ -1240,7 +1240,7 @@ public class M_GamePlay : MonoBehaviour
 				if (ItemIndex [i, j + n] == 42) {
 					ItemIndex [i, j + n] = 8;
 				}
-                if (ItemIndex[i, j + n] == ItemIndex[i, j]) {
+                if (ItemIndex[i, j + n] == itemType) {
                     nums++;
                     if (nums > 2) {
                         isItemMarch = true;
@@ -2199,13 +2199,13 @@ public class M_GamePlay : MonoBehaviour
 			//主要作用是为了在5连爆消机制的时候，十字爆的颜色为应该消除的颜色
 			float timer = 0;
 			DOTween.To (() => timer, (x) => timer = x, 1, 0.9f).OnComplete (() => {
-				doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs);
+				doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, isFiveMarchMultyExplosion);
 			});
 		} else {
-			doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs);
+			doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, isFiveMarchMultyExplosion);
 		}
 	}
-	private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, System.Collections.ArrayList m_removePairs, System.Collections.ArrayList m_checkPairs) {
+	private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, System.Collections.ArrayList m_removePairs, System.Collections.ArrayList m_checkPairs, bool isFiveMarchMultyExplosion) {
 		if (posCount > 1) {
 			centerPos /= posCount;
 		}
@@ -2895,8 +2895,8 @@ public class M_GamePlay : MonoBehaviour
 		if (ItemPool [x, y] != null && ItemPool [x, y].GetComponent<ItemManager> ().ItemType == M_ItemType.Normal) {
 			FloorPool [x, y].setModGrow ();
 		} else {
-			for (int i = 1; (x + i % 9) != x; i++) {
-				for (int j = 1; (y + j % 9) != y; j++) {
+			for (int i = 0; i < 9; i++) {
+				for (int j = 0; j < 9; j++) {
 					if (ItemPool [(x + i) % 9, (y + j) % 9] != null && ItemPool [(x + i) % 9, (y + j) % 9].GetComponent<ItemManager> ().ItemType == M_ItemType.Normal) {
 						FloorPool [(x + i) % 9, (y + j) % 9].setModGrow ();
 						return;
