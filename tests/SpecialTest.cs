@@ -110,5 +110,43 @@ namespace Tests
 			Assert.All(Cells(kept), c => Assert.True(Kept(c)));
 			Assert.Empty(Engine.Errors);
 		}
+
+		/// <summary>Level 41: an item on the board's edge dragged outward past the slide but inside the edge margin swaps with
+		/// nothing: the board and the moves stay.</summary>
+		[Theory]
+		[InlineData(8, 4, 730, 0)]
+		[InlineData(0, 4, -730, 0)]
+		[InlineData(4, 8, 0, 730)]
+		[InlineData(4, 0, 0, -730)]
+		public void EdgeDragOutwardSwapsNothing(int i, int j, float x, float y)
+		{
+			Play(41);
+			Session.Press(i, j);
+			Session.Drag(x, y);
+			Session.Release();
+			Session.Wait(1);
+			Assert.Empty(Engine.Errors);
+			Assert.Equal(before.Cast<GameObject>(), M_GamePlay.Instance.ItemPool.Cast<GameObject>());
+			Assert.Equal("10", Session.Text("UIHeadCanvas/Scaler/Head/Step_Text"));
+		}
+
+		/// <summary>Level 41 as a special collection with the first and third goals open: a special dropped in for the third goal
+		/// counts down the third goal and takes the third place; the second goal stays.</summary>
+		[Fact]
+		public void SpecialForTheThirdGoal()
+		{
+			Play(41);
+			LevelManager level = LevelManager.Instance;
+			level.isMod_SpecailCollect = true;
+			level.m_Collection1 = level.m_Collection3 = Collections.Specail_P;
+			(level.SpecialNeed1, level.SpecialNeed2, level.SpecialNeed3) = (20, 0, 20);
+			UnityEngine.Random.InitState(5);   // the refill drops in a special for the third goal
+			Swap(2, 1, 2, 0);
+			Session.Wait(3);
+			Assert.Equal(0, level.SpecialNeed2);
+			Assert.True(level.SpecialNeed3 < 20);
+			Assert.Equal(20 - level.SpecialNeed3, M_GamePlay.Instance.ItemPool.Cast<GameObject>().Count(o => o?.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3));
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }

@@ -1221,7 +1221,7 @@ public class M_GamePlay : MonoBehaviour
 				if (ItemIndex [i + m, j] == 42) {
 					ItemIndex [i + m, j] = 8;
 				}
-                if (ItemIndex[i + m, j] == ItemIndex[i, j]) {
+                if (ItemIndex[i + m, j] == itemType) {
                     nums++;
                     if (nums > 2) {
                         isItemMarch = true;
@@ -1240,7 +1240,7 @@ public class M_GamePlay : MonoBehaviour
 				if (ItemIndex [i, j + n] == 42) {
 					ItemIndex [i, j + n] = 8;
 				}
-                if (ItemIndex[i, j + n] == ItemIndex[i, j]) {
+                if (ItemIndex[i, j + n] == itemType) {
                     nums++;
                     if (nums > 2) {
                         isItemMarch = true;
@@ -1279,6 +1279,9 @@ public class M_GamePlay : MonoBehaviour
                 {
                     int distance = (int)(temp.x - currentPositionByPexil.x);//进入这个if里，distance肯定不为0.
                     Vector2 direction = new Vector2((distance / Mathf.Abs(distance)), 0);
+                    if (checkEdgeByIndex(currentPositionByIndex + direction)) {
+                        return;
+                    }
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
@@ -1289,6 +1292,9 @@ public class M_GamePlay : MonoBehaviour
                 {
                     int distance = (int)(temp.y - currentPositionByPexil.y);
                     Vector2 direction = new Vector2(0, (distance / Mathf.Abs(distance)));
+                    if (checkEdgeByIndex(currentPositionByIndex + direction)) {
+                        return;
+                    }
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
@@ -2193,13 +2199,13 @@ public class M_GamePlay : MonoBehaviour
 			//主要作用是为了在5连爆消机制的时候，十字爆的颜色为应该消除的颜色
 			float timer = 0;
 			DOTween.To (() => timer, (x) => timer = x, 1, 0.9f).OnComplete (() => {
-				doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs);
+				doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, isFiveMarchMultyExplosion);
 			});
 		} else {
-			doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs);
+			doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, isFiveMarchMultyExplosion);
 		}
 	}
-	private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, System.Collections.ArrayList m_removePairs, System.Collections.ArrayList m_checkPairs) {
+	private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, System.Collections.ArrayList m_removePairs, System.Collections.ArrayList m_checkPairs, bool isFiveMarchMultyExplosion) {
 		if (posCount > 1) {
 			centerPos /= posCount;
 		}
@@ -2379,6 +2385,9 @@ public class M_GamePlay : MonoBehaviour
 						if (isCollect0) {
 							m_leveManager.SpecialNeed1--;
 							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
+						} else if (isCollect3) {
+							m_leveManager.SpecialNeed3--;
+							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
 						} else {
 							m_leveManager.SpecialNeed2--;
 							m_item.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos2;
@@ -2886,8 +2895,8 @@ public class M_GamePlay : MonoBehaviour
 		if (ItemPool [x, y] != null && ItemPool [x, y].GetComponent<ItemManager> ().ItemType == M_ItemType.Normal) {
 			FloorPool [x, y].setModGrow ();
 		} else {
-			for (int i = 1; (x + i % 9) != x; i++) {
-				for (int j = 1; (y + j % 9) != y; j++) {
+			for (int i = 0; i < 9; i++) {
+				for (int j = 0; j < 9; j++) {
 					if (ItemPool [(x + i) % 9, (y + j) % 9] != null && ItemPool [(x + i) % 9, (y + j) % 9].GetComponent<ItemManager> ().ItemType == M_ItemType.Normal) {
 						FloorPool [(x + i) % 9, (y + j) % 9].setModGrow ();
 						return;
