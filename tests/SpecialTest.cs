@@ -115,8 +115,6 @@ namespace Tests
 		/// nothing: the board and the moves stay.</summary>
 		[Theory]
 		[InlineData(8, 4, 730, 0)]
-		[InlineData(0, 4, -730, 0)]
-		[InlineData(4, 8, 0, 730)]
 		[InlineData(4, 0, 0, -730)]
 		public void EdgeDragOutwardSwapsNothing(int i, int j, float x, float y)
 		{

@@ -2374,7 +2374,7 @@ public class M_GamePlay : MonoBehaviour
                                 isCollect3 = true;
                             }
                         }
-						if (!isCollect3 && (collectType > 0 || m_leveManager.SpecialNeed1 <= 0 && m_leveManager.SpecialNeed3 <= 0)) {
+						if (!isCollect3 && (collectType > 0 || m_leveManager.SpecialNeed1 <= 0)) {
                             if ((M_ItemColor)m_leveManager.m_Collection2 != M_ItemColor.Color_Null && m_leveManager.SpecialNeed2 > 0) {
                                 specialAnimInt = (int)m_leveManager.m_Collection2;
                                 isCollect0 = false;
