@@ -226,5 +226,32 @@ namespace Tests
 			Assert.Equal(price == null, Session.Find(Fail + "Button_Close") != null);
 			Assert.Equal(gold, Prefs("March3_PlayerGold"));
 		}
+
+		/// <summary>A square march with every cell but one already some effect's target: after its random picks it looks
+		/// the whole board over and takes that one.</summary>
+		[Fact]
+		public void SquareMarchFindsTheLastTarget()
+		{
+			Play(2);
+			MarchManager m = MarchManager.Instance;
+			m.UseredTarget.Clear();
+			for (int k = 0; k < 81; k++) if (k != 1) m.UseredTarget.Add(new Vector2(k % 9, k / 9));   // all but (1, 0)
+			UnityEngine.Random.InitState(1);   // random picks after which the look-over starts where it once passed (1, 0) by
+			Assert.Equal(new Vector2(1, 0), m.FindSquareMarchTarget(0));
+			Assert.False(LevelManager.Instance.NoMoreTarget);
+		}
+
+		/// <summary>The check for a move left: reds beside a yellow on both sides and above it (that one locked) make none,
+		/// as either red moved in lines up only two and the locked one stays.</summary>
+		[Fact]
+		public void NoMoveFromALockedNeighbour()
+		{
+			Play(2);
+			int[,] items = new int[9, 9];   // no items but these four
+			items[0, 1] = items[2, 1] = items[1, 2] = R;
+			items[1, 1] = Y;
+			M_GamePlay.Instance.FloorPool[1, 2].setState(M_SquareState.Lock1);
+			Assert.False(MarchManager.Instance.IfHasMarch(items, new System.Collections.ArrayList(), new System.Collections.ArrayList()));
+		}
 	}
 }

@@ -1842,12 +1842,13 @@ public class MarchManager : MonoBehaviour
                 return FindSquareMarchTarget(n, isBless);
             }
 
+            int i0 = i, k0 = k1;
             for (int j = 0; j < 9; j++)
             {
                 for (int k = 0; k < 9; k++)
                 {
-                    i = (i + k) % 9;
-                    k1 = (k1 + j) % 9;
+                    i = (i0 + k) % 9;
+                    k1 = (k0 + j) % 9;
 
                     if (ItemPool[i, k1] != null
                         && !m_wholeMarch.Contains(new Vector2(i, k1))
@@ -2247,7 +2248,7 @@ public class MarchManager : MonoBehaviour
                                 for (int n = 0; n < m_TempMarch.Count; n++)
                                 {
                                     Vector2 ve = (Vector2)m_TempMarch[n];
-                                    tempArray1.Remove(ItemIndex[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)]);
+                                    tempArray1.Remove(tempFloor[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)]);
                                 }
 
                                 if (tempArray1.Count > 2)
