@@ -1967,7 +1967,7 @@ public class MarchManager : MonoBehaviour
     public Vector2 FindANormalItem(bool FindPreItemPos)
     {
 
-        if (m_NormalItemList.Count > 1)
+        if (m_NormalItemList.Count > 0)
         {
             Vector2 ve = m_NormalItemList[M_Functions.RandomInt(m_NormalItemList.Count)];
             GameObject temGo = ItemPool[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)];
@@ -2014,7 +2014,7 @@ public class MarchManager : MonoBehaviour
     public Vector2 FindABlessTargetPos()
     {
 
-        if (m_BlessTargetList.Count > 1)
+        if (m_BlessTargetList.Count > 0)
         {
             Vector2 ve = m_BlessTargetList[M_Functions.RandomInt(m_BlessTargetList.Count)];
             GameObject temGo = ItemPool[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)];
@@ -2166,12 +2166,15 @@ public class MarchManager : MonoBehaviour
                             System.Collections.ArrayList m_FourStyle = new System.Collections.ArrayList();
                             int m_FourStyleMarkCount = 0;
                             System.Collections.ArrayList m_TempMarch = new System.Collections.ArrayList();
+                            int cellRowCount = rowCount, cellColCount = colCount;
 
 
 
                             for (int n = 0; n < moveableArray.Count; n++)
                             {
                                 System.Collections.ArrayList thisArray = new System.Collections.ArrayList();
+                                rowCount = cellRowCount;
+                                colCount = cellColCount;
 
 
                                 //可以多出一组，则优先处理
@@ -2627,6 +2630,7 @@ public class MarchManager : MonoBehaviour
                 int dragonX = Mathf.RoundToInt(doubleDragons[i].x);
                 int dragonY = Mathf.RoundToInt(doubleDragons[i].y);
 
+                tempArray1.Clear();
                 tempArray1.Add(ItemIndex[dragonX, dragonY]);
 
                 if (dragonX + 1 < 9
