@@ -1842,12 +1842,13 @@ public class MarchManager : MonoBehaviour
                 return FindSquareMarchTarget(n, isBless);
             }
 
+            int i0 = i, k0 = k1;
             for (int j = 0; j < 9; j++)
             {
                 for (int k = 0; k < 9; k++)
                 {
-                    i = (i + k) % 9;
-                    k1 = (k1 + j) % 9;
+                    i = (i0 + k) % 9;
+                    k1 = (k0 + j) % 9;
 
                     if (ItemPool[i, k1] != null
                         && !m_wholeMarch.Contains(new Vector2(i, k1))
@@ -1966,7 +1967,7 @@ public class MarchManager : MonoBehaviour
     public Vector2 FindANormalItem(bool FindPreItemPos)
     {
 
-        if (m_NormalItemList.Count > 1)
+        if (m_NormalItemList.Count > 0)
         {
             Vector2 ve = m_NormalItemList[M_Functions.RandomInt(m_NormalItemList.Count)];
             GameObject temGo = ItemPool[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)];
@@ -2013,7 +2014,7 @@ public class MarchManager : MonoBehaviour
     public Vector2 FindABlessTargetPos()
     {
 
-        if (m_BlessTargetList.Count > 1)
+        if (m_BlessTargetList.Count > 0)
         {
             Vector2 ve = m_BlessTargetList[M_Functions.RandomInt(m_BlessTargetList.Count)];
             GameObject temGo = ItemPool[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)];
@@ -2165,12 +2166,15 @@ public class MarchManager : MonoBehaviour
                             System.Collections.ArrayList m_FourStyle = new System.Collections.ArrayList();
                             int m_FourStyleMarkCount = 0;
                             System.Collections.ArrayList m_TempMarch = new System.Collections.ArrayList();
+                            int cellRowCount = rowCount, cellColCount = colCount;
 
 
 
                             for (int n = 0; n < moveableArray.Count; n++)
                             {
                                 System.Collections.ArrayList thisArray = new System.Collections.ArrayList();
+                                rowCount = cellRowCount;
+                                colCount = cellColCount;
 
 
                                 //可以多出一组，则优先处理
@@ -2247,7 +2251,7 @@ public class MarchManager : MonoBehaviour
                                 for (int n = 0; n < m_TempMarch.Count; n++)
                                 {
                                     Vector2 ve = (Vector2)m_TempMarch[n];
-                                    tempArray1.Remove(ItemIndex[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)]);
+                                    tempArray1.Remove(tempFloor[Mathf.RoundToInt(ve.x), Mathf.RoundToInt(ve.y)]);
                                 }
 
                                 if (tempArray1.Count > 2)
@@ -2626,6 +2630,7 @@ public class MarchManager : MonoBehaviour
                 int dragonX = Mathf.RoundToInt(doubleDragons[i].x);
                 int dragonY = Mathf.RoundToInt(doubleDragons[i].y);
 
+                tempArray1.Clear();
                 tempArray1.Add(ItemIndex[dragonX, dragonY]);
 
                 if (dragonX + 1 < 9
