@@ -399,9 +399,9 @@ public class M_Functions : MonoBehaviour {
 	//==============================================
 	//充值购买金币
 	public static string Gold_100 = "c100";
-	public static string Gold_500 = "c550";
+	public static string Gold_550 = "c550";
 	public static string Gold_1200 = "c1200";
-	public static string Gold_2560 = "c2650";
+	public static string Gold_2650 = "c2650";
 	public static string Gold_6800 = "c6800";
 
 	//特殊大礼包ID

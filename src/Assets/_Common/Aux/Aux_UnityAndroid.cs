@@ -231,12 +231,12 @@ public class Aux_UnityAndroid : MonoBehaviour
     {
         get
         {
-            int todayYear = DateTime.Now.DayOfYear;
-            int lastPlayYear = PlayerPrefs.GetInt( "lastPlayDay", 0 );
+            int today = DateTime.Now.DayOfYear;
+            int lastPlayDay = PlayerPrefs.GetInt( "lastPlayDay", 0 );
 
-            if ( todayYear != lastPlayYear )
+            if ( today != lastPlayDay )
             {
-                PlayerPrefs.SetInt( "lastPlayDay", todayYear );
+                PlayerPrefs.SetInt( "lastPlayDay", today );
                 PlayerPrefs.SetInt( "rwAdsVideoLeft", Vals.Inst._adVideoMax );
             }
 

@@ -139,9 +139,9 @@ public class GameSDKManager:MonoBehaviour
 	{
 		
 		productInfo.Add(M_Functions.Gold_100);
-		productInfo.Add(M_Functions.Gold_500);
+		productInfo.Add(M_Functions.Gold_550);
 		productInfo.Add(M_Functions.Gold_1200);
-		productInfo.Add(M_Functions.Gold_2560);
+		productInfo.Add(M_Functions.Gold_2650);
 		productInfo.Add(M_Functions.Gold_6800);
 		
 		productInfo.Add(M_Functions.Pack_SpecialOffer);
