@@ -32,7 +32,7 @@ namespace Spine.Unity
 				_animationName = value;
 				TrackEntry current = state.GetCurrent(0);
 				if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
-				else if (current == null || current.Animation.Name != value || current.loop != loop) state.SetAnimation(0, value, loop);
+				else if (current == null || current.Animation.Name != value || current.Loop != loop) state.SetAnimation(0, value, loop);
 			}
 		}
 

@@ -24,7 +24,7 @@ namespace Spine
 		public SkeletonData SetAnimation(string animationName, float duration, params (string name, float time)[] events)
 		{
 			Animation a = FindAnimation(animationName);
-			a.duration = duration;
+			a.Duration = duration;
 			a.events.Clear();
 			a.events.AddRange(events);
 			a.events.Sort((x, y) => x.time.CompareTo(y.time));
@@ -35,17 +35,17 @@ namespace Spine
 	public class Animation
 	{
 		public readonly string Name;
-		public float duration;
+		public float Duration;
 		internal readonly List<(string name, float time)> events = new List<(string, float)>();
 
-		internal Animation(string name, float duration) { Name = name; this.duration = duration; }
+		internal Animation(string name, float duration) { Name = name; Duration = duration; }
 		// The user events with lastTime < time <= now, as Spine's event timeline fires them.
 		internal void Fired(float lastTime, float time, bool loop, List<Event> fired)
 		{
-			if (loop && duration > 0)
+			if (loop && Duration > 0)
 			{
-				time %= duration;
-				if (lastTime > 0) lastTime %= duration;
+				time %= Duration;
+				if (lastTime > 0) lastTime %= Duration;
 				if (lastTime > time) { Fired(lastTime, float.MaxValue, false, fired); lastTime = -1; }
 			}
 			foreach ((string name, float t) in events) if (t > lastTime && t <= time) fired.Add(new Event(name));
@@ -61,8 +61,8 @@ namespace Spine
 
 	public class AnimationStateData
 	{
-		public readonly SkeletonData skeletonData;
-		internal AnimationStateData(SkeletonData skeletonData) { this.skeletonData = skeletonData ?? new SkeletonData(); }
+		public readonly SkeletonData SkeletonData;
+		internal AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData ?? new SkeletonData(); }
 	}
 
 	public class Skeleton
@@ -77,7 +77,7 @@ namespace Spine
 	public class TrackEntry
 	{
 		public readonly Animation Animation;
-		public bool loop;
+		public bool Loop;
 		internal float time, lastTime = -1, endTime, delay;
 		internal TrackEntry next;
 		internal bool ended;   // End already sent (Spine would recurse when an End handler replaces its own track)
@@ -86,7 +86,7 @@ namespace Spine
 		public event AnimationState.CompleteDelegate Complete;
 		public event AnimationState.EventDelegate Event;
 
-		internal TrackEntry(Animation animation, bool loop) { Animation = animation; this.loop = loop; endTime = animation.duration; }
+		internal TrackEntry(Animation animation, bool loop) { Animation = animation; Loop = loop; endTime = animation.Duration; }
 		public override string ToString() => Animation.Name;
 
 		internal void OnEnd(AnimationState s, int i) => AnimationState.Send(End, h => h(s, i));
@@ -117,7 +117,7 @@ namespace Spine
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			TrackEntry entry = new TrackEntry(Data.skeletonData.FindAnimation(animationName), loop);
+			TrackEntry entry = new TrackEntry(Data.SkeletonData.FindAnimation(animationName), loop);
 			SetCurrent(trackIndex, entry);
 			return entry;
 		}
@@ -125,7 +125,7 @@ namespace Spine
 		// Queued after the last entry of the track; delay <= 0 means when that entry's duration (or loop) is over.
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
 		{
-			TrackEntry entry = new TrackEntry(Data.skeletonData.FindAnimation(animationName), loop);
+			TrackEntry entry = new TrackEntry(Data.SkeletonData.FindAnimation(animationName), loop);
 			TrackEntry last = GetCurrent(trackIndex);
 			if (last == null) { SetCurrent(trackIndex, entry); return entry; }
 			while (last.next != null) last = last.next;
@@ -171,7 +171,7 @@ namespace Spine
 				float time = current.time + delta, end = current.endTime;
 				current.time = time;
 				float t = time + Eps, last = current.lastTime + Eps;
-				if (current.loop ? end > 0 && last % end > t % end : last < end && t >= end)
+				if (current.Loop ? end > 0 && last % end > t % end : last < end && t >= end)
 				{
 					int count = end > 0 ? (int)(t / end) : 1;
 					current.OnComplete(this, i, count);
@@ -184,7 +184,7 @@ namespace Spine
 					next.time = current.lastTime - next.delay;
 					if (next.time + Eps >= 0) SetCurrent(i, next);
 				}
-				else if (!current.loop && last >= end) ClearTrack(i);
+				else if (!current.Loop && last >= end) ClearTrack(i);
 			}
 		}
 
@@ -195,9 +195,9 @@ namespace Spine
 			{
 				TrackEntry current = tracks[i];
 				if (current == null) continue;
-				float time = current.loop ? current.time : Math.Min(current.time, current.endTime);
+				float time = current.Loop ? current.time : Math.Min(current.time, current.endTime);
 				fired.Clear();
-				current.Animation.Fired(current.lastTime + Eps, time + Eps, current.loop, fired);
+				current.Animation.Fired(current.lastTime + Eps, time + Eps, current.Loop, fired);
 				foreach (Event e in fired.ToArray())
 				{
 					current.OnEvent(this, i, e);

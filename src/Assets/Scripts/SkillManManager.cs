@@ -198,7 +198,7 @@ public class SkillManManager : MonoBehaviour {
 			m_levelManager.isCollegeSkillLaunching = false;
 		}
 
-		if (m_Anim_SkillMan.state.GetCurrent (Anim_Index).loop) {
+		if (m_Anim_SkillMan.state.GetCurrent (Anim_Index).Loop) {
 			switch (m_Anim_SkillMan.state.GetCurrent (Anim_Index).ToString ()) {
 			case "XH":
 				m_Anim_SkillMan.state.SetAnimation (Anim_Index += 1, "XH_SJ", false);
@@ -223,7 +223,7 @@ public class SkillManManager : MonoBehaviour {
 	// 进入Logic逻辑
 	public void StartLaunchSkill()
 	{
-		if (m_Anim_SkillMan.state.GetCurrent (Anim_Index).loop) {
+		if (m_Anim_SkillMan.state.GetCurrent (Anim_Index).Loop) {
 			isFilling = true;
 			if (m_Anim_SkillMan.state.GetCurrent (Anim_Index).ToString () == "XH") {
 				m_Anim_SkillMan.state.SetAnimation (Anim_Index += 1, "TZ", false);

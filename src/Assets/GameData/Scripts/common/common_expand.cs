@@ -68,12 +68,12 @@ public static class Common_Expand
 	/// </summary>
 	public static float getDuration(this Spine.AnimationState state, string aniName)
 	{
-		Spine.Animation Ani = state.Data.skeletonData.FindAnimation(aniName);
+		Spine.Animation Ani = state.Data.SkeletonData.FindAnimation(aniName);
 		if (Ani == null)
 		{
 			throw new System.ArgumentException("Animation not found: " + aniName);
 		}
-		return Ani.duration;
+		return Ani.Duration;
 	}
 
 	/// <summary>
