@@ -15,10 +15,6 @@ namespace LitJson
 	{
 		JsonElement element;
 
-		public JsonData()
-		{
-		}
-
 		public JsonData(JsonElement element)
 		{
 			this.element = element;

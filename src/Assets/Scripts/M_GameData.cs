@@ -185,7 +185,7 @@ public class M_GameData : MonoBehaviour
     //获取上次游戏时间戳
     public static float getTimeStamp()
     {
-        return PlayerPrefs.GetFloat(M_Functions.TimeStamp, (float)(DateTime.Now.Ticks / 1000000L));
+        return PlayerPrefs.GetFloat(M_Functions.TimeStamp, DateTime.Now.Ticks / 1000000L);
     }
     //记录本次游戏剩余计时时间（秒）
     public static void setTimer(int time)
@@ -509,7 +509,7 @@ public class M_GameData : MonoBehaviour
 
     public static bool GetIsCollegeActive()
     {
-        return M_Functions.IntToBool(PlayerPrefs.GetInt(M_Functions.IsCollegeActive, M_Functions.BoolToInt(true))); ;
+        return M_Functions.IntToBool(PlayerPrefs.GetInt(M_Functions.IsCollegeActive, M_Functions.BoolToInt(true)));
     }
 
     public static void SetChallengeRound(int Round)
@@ -1342,8 +1342,7 @@ public class M_GameData : MonoBehaviour
     //获取某道具剩余数量
     public static int GetPreItem(int index)
 	{
-		int n = PlayerPrefs.GetInt("March3_PreItem" + index,2);
-		return n;
+		return PlayerPrefs.GetInt("March3_PreItem" + index,2);
 	}
 	#endregion
 	
@@ -1729,7 +1728,7 @@ public class M_GameData : MonoBehaviour
 			
 			m_FriendList.Add(m_FriendLevelScore);
 			
-			M_Functions.FriendLevelScore Friend = new M_Functions.FriendLevelScore();
+			M_Functions.FriendLevelScore Friend;
 			for (int i = nn - 1; i >= 0; i--)
 			{
 				Friend = (M_Functions.FriendLevelScore)m_FriendList[i];

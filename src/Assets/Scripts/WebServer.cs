@@ -228,8 +228,7 @@ namespace WEBSERVER
                 WWW result = new WWW(URL);
                 yield return result;
 
-                JsonData jd=new JsonData();
-                jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
+                JsonData jd = result.text != string.Empty ? JsonMapper.ToObject(result.text) : null;
                 if (m_callBack != null)
                 {
                     m_callBack("GetLevelInfo:" + result.text);

@@ -307,7 +307,7 @@ public static class Common_Expand
         M_ItemColor itemColor = item.m_Color;
         int colorIndex = (int)itemColor;
 
-        if ( colorIndex == 7 ) colorIndex = 4;
+        if ( itemColor == M_ItemColor.Color_Bless ) colorIndex = 4;
         if ( colorIndex > 6 ) colorIndex = 0;
         if ( colorIndex > Vals.Inst._floatScoreColors.Length - 1 ) return Vals.Inst._floatScoreColors[0];
 
