@@ -2163,7 +2163,7 @@ public class LevelManager : MonoBehaviour
             for (int i = 0; i < PCCount; i++)
             {
                 Vector2 m_targetPos = MarchManager.Instance.FindColorTarget(m_color, m_CreatePoss, true);
-                if (m_targetPos != new Vector2(0, 1000))
+                if (m_targetPos != M_Functions.Pos_Unavailable)
                 {
                     m_CreatePoss.Add(m_targetPos);
                 }
