@@ -1177,10 +1177,10 @@ public class LevelManager : MonoBehaviour
                     iniRotate = k;
                     m_IcePoses.Remove(m_startPos);
                     m_IcePoses.Remove(m_startPos + up);
-                    RemoveIfContains(m_possiblePoses[0], (Vector3)m_startPos);
-                    RemoveIfContains(m_possiblePoses[0], (Vector3)(m_startPos + up));
-                    RemoveIfContains(m_possiblePoses[1], (Vector3)m_startPos);
-                    RemoveIfContains(m_possiblePoses[1], (Vector3)(m_startPos + up));
+                    RemoveIfContains(m_possiblePoses[0], m_startPos);
+                    RemoveIfContains(m_possiblePoses[0], m_startPos + up);
+                    RemoveIfContains(m_possiblePoses[1], m_startPos);
+                    RemoveIfContains(m_possiblePoses[1], m_startPos + up);
                     break;
                 }
                 if (k == iniRotate)
@@ -3121,7 +3121,7 @@ public class LevelManager : MonoBehaviour
                     m_CreatePoss.Add(m_targetPos);
                 }
             }
-            MoveEffectManager.Instance.tryPC(m_CreatePoss, (int)m_color, (Vector2)((StoneManager)m_PCLists[0]).transform.position);
+            MoveEffectManager.Instance.tryPC(m_CreatePoss, (int)m_color, ((StoneManager)m_PCLists[0]).transform.position);
             yield return new WaitForSeconds(0.95f);
             if (m_PCLists.Count > 0)
             {
