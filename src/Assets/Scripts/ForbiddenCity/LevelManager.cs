@@ -763,8 +763,7 @@ public class LevelManager : MonoBehaviour
                 }
                 else
                 {
-                    int tt = 0;
-                    tt = Key_B1;
+                    int tt = Key_B1;
                     Key_B1 = Key_B2;
                     Key_B2 = tt;
                     tt = Key_S1;
