@@ -763,12 +763,12 @@ public class LevelManager : MonoBehaviour
                 }
                 else
                 {
-                    int tt = Key_B1;
+                    int swap = Key_B1;
                     Key_B1 = Key_B2;
-                    Key_B2 = tt;
-                    tt = Key_S1;
+                    Key_B2 = swap;
+                    swap = Key_S1;
                     Key_S1 = Key_S2;
-                    Key_S2 = tt;
+                    Key_S2 = swap;
                 }
                 if (int.Parse(t_pendingInfo[0].Trim()) == 1)
                 {
