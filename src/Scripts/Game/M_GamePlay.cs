@@ -679,9 +679,9 @@ public class M_GamePlay : MonoBehaviour
 				return;
 			}
 			m_toolTarget = m_item;
-			Vector2 temp = (Vector2)m_toolTarget.transform.localPosition;
+			Vector2 temp = m_toolTarget.transform.localPosition;
 			m_toolTargetPos = new Vector2 (Mathf.RoundToInt (temp.x / UnitScale), Mathf.RoundToInt (temp.y / UnitScale)) + Vector2.one * 4;
-			Vector2 m_targetPos =(Vector2)m_item.transform.localPosition;
+			Vector2 m_targetPos =m_item.transform.localPosition;
 			switch (m_tool_Type) {//确定道具动画的位置
                     case M_Tool_Type.FlyBroom:
                         for (int i = 0; i <= m_leveManager.ColumnTopLine[(int)m_toolTargetPos.x]; i++) {
@@ -1541,7 +1541,7 @@ public class M_GamePlay : MonoBehaviour
         lighting.GetComponent<MultyExPlosionEffect>().setAnimation(index, m_posIndex, isHarvest);
     }
     IEnumerator createHarvestFx(Vector2 localPosition, GameObject item, Vector2 m_posIndex, int index, bool isHarvest, int x = -1, int y = -1) {//生成闪电组件
-        Vector2 temp = (Vector2)item.transform.position;
+        Vector2 temp = item.transform.position;
         if (m_leveManager.isFirstLightning) {
             m_leveManager.isFirstLightning = false;//开头的闪电只特效不音效
         } else {
@@ -1864,7 +1864,7 @@ public class M_GamePlay : MonoBehaviour
 	{
 		if (m_item.GetComponent<ItemManager> ().ItemType != M_ItemType.Normal) {//如果爆炸点元件被限制，则用新元件代替这个位置的元件。
 			int i = (int)m_item.GetComponent<ItemManager> ().m_Color;
-			Vector2 m_ItemLocalPos = (Vector2)m_item.transform.localPosition;
+			Vector2 m_ItemLocalPos = m_item.transform.localPosition;
 			GameObject m_tempItem = (GameObject)Instantiate (m_leveManager.CertainItem (i - 1), m_ItemLocalPos, Quaternion.identity);//获得普通道具
 			m_tempItem.transform.parent = m_transform;
 			if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.SquareMarch) {
@@ -1938,14 +1938,14 @@ public class M_GamePlay : MonoBehaviour
             switch (order) {
                 case 0://5
                     hasMulty = true;
-                    GameObject fiveItem = (GameObject)Instantiate(m_lightning, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity);
+                    GameObject fiveItem = (GameObject)Instantiate(m_lightning, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity);
                     fiveItem.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_5);
                     DealTime = 0.2f;
                     m_leveManager.addScore(600, localPos, 0.2f, Common_Expand.getScoreColor(m_item0));
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Five);
                     break;
                 case 1://L
-                    GameObject lightning1 = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+                    GameObject lightning1 = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                     lightning1.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_L);
                     DealTime = 0.2f;
                     m_moveTerms.Clear();
@@ -1957,7 +1957,7 @@ public class M_GamePlay : MonoBehaviour
                     }
                     break;
                 case 2://lie
-                    GameObject lightning2row = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+                    GameObject lightning2row = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                     lightning2row.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_lie);
                     DealTime = 0.2f;
                     m_moveTerms.Clear();
@@ -1969,7 +1969,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Four);
                     break;
                 case 3://li
-                    GameObject lightning3li = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.Euler(0f, 0f, 90f)).gameObject;
+                    GameObject lightning3li = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.Euler(0f, 0f, 90f)).gameObject;
                     lightning3li.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_lie);
                     DealTime = 0.2f;
                     m_moveTerms.Clear();
@@ -1988,14 +1988,14 @@ public class M_GamePlay : MonoBehaviour
                     m_leveManager.addScore(600, localPos, 0.2f, Common_Expand.getScoreColor(m_item0));
                     break;
                 case 1000://xunhuan
-                    GameObject fiveItemx = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+                    GameObject fiveItemx = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                     fiveItemx.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_5);
                     DealTime = 0.2f;
                     m_leveManager.addScore(1500, localPos, 0.2f, Common_Expand.getScoreColor(m_item0));
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Five);
                     break;
                 case 1011:
-                    GameObject lightning2x = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+                    GameObject lightning2x = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                     lightning2x.transform.localScale *= 2;
                     lightning2x.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_L);
                     DealTime = 0.2f;
@@ -2010,7 +2010,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (k + centerX >= -4 && k + centerX <= 4)
                         {
-                            GameObject lightning2x_row = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)(k + centerX), (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+                            GameObject lightning2x_row = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(k + centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                             lightning2x_row.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_lie);
                         }
                     }
@@ -2018,7 +2018,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (k + centerY >= -4 && k + centerY <= 4)
                         {
-                            GameObject lightning2x_li = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)(centerY + k), -0.01f) * UnitScale, Quaternion.Euler(0f, 0f, 90f)).gameObject;
+                            GameObject lightning2x_li = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY + k, -0.01f) * UnitScale, Quaternion.Euler(0f, 0f, 90f)).gameObject;
                             lightning2x_li.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_lie);
 						}
 					}
@@ -2030,7 +2030,7 @@ public class M_GamePlay : MonoBehaviour
 					LevelSounds.Instance.PlayAudio (M_Functions.M_AudioName.Explosion_Cross);
 					break;
 				case 1013:
-					GameObject lightning2x_L = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)(centerX), (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+					GameObject lightning2x_L = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
 					lightning2x_L.transform.localScale *= 2;
 					lightning2x_L.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_L);
 
@@ -2042,10 +2042,10 @@ public class M_GamePlay : MonoBehaviour
 					LevelSounds.Instance.PlayAudio (M_Functions.M_AudioName.Explosion_Cross);
 					break;
 				case 1022://T
-					GameObject lightning3_row = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+					GameObject lightning3_row = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
 					lightning3_row.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_lie);
 
-					GameObject lightning3_li = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.Euler (0f, 0f, 90f)).gameObject;
+					GameObject lightning3_li = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (centerX, centerY, -0.01f) * UnitScale, Quaternion.Euler (0f, 0f, 90f)).gameObject;
 					lightning3_li.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_lie);
 			
 					DealTime = 0.2f;
@@ -2062,13 +2062,13 @@ public class M_GamePlay : MonoBehaviour
 				case 1023:
 					for (int k = -1; k < 2; k++) {
 						if (k + centerX >= -4 && k + centerX <= 4) {
-							GameObject lightning2x_row = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)(k + centerX), (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+							GameObject lightning2x_row = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (k + centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
 							lightning2x_row.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_lie);
 						}
 					}
 					for (int k = -1; k < 2; k++) {
 						if (k + centerY >= -4 && k + centerY <= 4) {
-							GameObject lightning2x_li = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)centerX, (float)(centerY + k), -0.01f) * UnitScale, Quaternion.Euler (0f, 0f, 90f)).gameObject;
+							GameObject lightning2x_li = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (centerX, centerY + k, -0.01f) * UnitScale, Quaternion.Euler (0f, 0f, 90f)).gameObject;
 							lightning2x_li.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_lie);
 						}
 					}
@@ -2080,7 +2080,7 @@ public class M_GamePlay : MonoBehaviour
 					LevelSounds.Instance.PlayAudio (M_Functions.M_AudioName.Explosion_Four);
 					break;
 				case 1033:
-					GameObject lightning2x_Cross = (GameObject)PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 ((float)(centerX), (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+					GameObject lightning2x_Cross = PoolMaster.GetInstance ().SpawnItem (PoolType.MultyExplosionEffect, new Vector3 (centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
 					lightning2x_Cross.transform.localScale *= 2;
 					lightning2x_Cross.GetComponent<MultyExPlosionEffect> ().setAnimation (M_Functions.AniamtionAction.baozha_L);
 
@@ -2091,7 +2091,7 @@ public class M_GamePlay : MonoBehaviour
 					m_leveManager.addScore (1500, localPos, 0.2f, Common_Expand.getScoreColor (m_item0));
 					break;
 				case 1050://SC GC
-					GameObject SCfiveItem = (GameObject)Instantiate (m_lightning, new Vector3 ((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity);
+					GameObject SCfiveItem = (GameObject)Instantiate (m_lightning, new Vector3 (centerX, centerY, -0.01f) * UnitScale, Quaternion.identity);
 					SCfiveItem.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_5);
 					DealTime = 0.2f;
 					m_leveManager.addScore(600, localPos, 0.2f, Common_Expand.getScoreColor(m_item0));
@@ -2505,7 +2505,7 @@ public class M_GamePlay : MonoBehaviour
 	}
 	public IEnumerator MultyItemDrop2 (GameObject m_item, Vector2 m_pos, Vector3[] m_movePath, float time)
 	{
-		Vector2 finalPos = (Vector2)m_movePath [0];
+		Vector2 finalPos = m_movePath [0];
 		ItemPool [Mathf.RoundToInt (finalPos.x / UnitScale + 4), Mathf.RoundToInt (finalPos.y / UnitScale + 4)] = m_item;
 		explosionCount--;
 		if (m_item != null) {
@@ -3008,7 +3008,7 @@ public class M_GamePlay : MonoBehaviour
     public void MagicBottleCreateBats(Vector2 m_pos) {
         int centerX = Mathf.RoundToInt(m_pos.x / UnitScale);
         int centerY = Mathf.RoundToInt(m_pos.y / UnitScale);
-        GameObject m_effect = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3((float)centerX, (float)centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
+        GameObject m_effect = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(centerX, centerY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
         m_effect.transform.localScale *= 2;
         m_effect.GetComponent<MultyExPlosionEffect>().setAnimation(M_Functions.AniamtionAction.baozha_L);
         m_moveTerms.Clear();
