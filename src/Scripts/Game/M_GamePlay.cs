@@ -2479,20 +2479,20 @@ public class M_GamePlay : MonoBehaviour
 	{
 		if (m_movePath.Length > 0) {
 			Vector3 pathTemp = m_movePath [m_movePath.Length - 1];
-			bool tryGiveExlib = false;
+			bool isCollectSpecial = false;
 			M_ItemColor m_color = m_item.GetComponent<ItemManager> ().m_Color;
 			if (checkSpecailDrop (new Vector2 (Mathf.RoundToInt (pathTemp.x * 1f / UnitScale + 4), Mathf.RoundToInt (pathTemp.y * 1f / UnitScale + 4)))) {//只为顺序下落的特殊物赋予需要检测的权限
 				if (m_color == M_ItemColor.Color_specail || m_color == M_ItemColor.Color_specail_Pos1 || m_color == M_ItemColor.Color_specail_Pos2) {
 					if (m_item.GetComponent<ItemManager> ().ItemType == M_ItemType.Specail) {
-						tryGiveExlib = true;
+						isCollectSpecial = true;
 					}
 				}
 			}
-			if (!tryGiveExlib) {
+			if (!isCollectSpecial) {
 				ItemPool [Mathf.RoundToInt (pathTemp.x * 1f / UnitScale + 4), Mathf.RoundToInt (pathTemp.y * 1f / UnitScale + 4)] = m_item;//存储实际位置更改
 			}
 			M_Functions.SetItemLayer (m_item, Mathf.RoundToInt (pathTemp.y / UnitScale + 4));
-			m_item.GetComponent<ItemManager> ().droping (m_movePath, tryGiveExlib);
+			m_item.GetComponent<ItemManager> ().droping (m_movePath, isCollectSpecial);
 		}
 	}
     public bool checkSpecailDrop(Vector2 m_pos) {
