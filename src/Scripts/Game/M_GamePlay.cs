@@ -666,7 +666,7 @@ public class M_GamePlay : MonoBehaviour
             }
 
             int type = (int)m_item.GetComponent<ItemManager>().ItemType;
-            if (type == 6 && m_tool_Type != M_Tool_Type.FlyBroom) {
+            if (type == (int)M_ItemType.Specail && m_tool_Type != M_Tool_Type.FlyBroom) {
                 return;
             }			
 			if (type > 0 && m_tool_Type == M_Tool_Type.ExchangeItems) {
