@@ -2957,7 +2957,7 @@ public class M_GamePlay : MonoBehaviour
 			CheckTags ();
 		}
 		System.Collections.ArrayList m_checkPairs = new System.Collections.ArrayList();
-        System.Collections.ArrayList m_CleanItemPair = new System.Collections.ArrayList();
+        System.Collections.ArrayList m_CleanItemPair;
 		for (int i = 0, max = temp.Count; i < max; i++) {
 			m_CleanItemPair = (System.Collections.ArrayList)temp [i];
 			StartCoroutine (_DoAClean (m_CleanItemPair));
