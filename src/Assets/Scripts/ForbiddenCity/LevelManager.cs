@@ -626,7 +626,7 @@ public class LevelManager : MonoBehaviour
                     if (getCollectionTypeStr(e_colType) != string.Empty)
                         m_levelGoals += getCollectionTypeStr(e_colType);
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
@@ -652,7 +652,7 @@ public class LevelManager : MonoBehaviour
                         m_levelGoals += "," + str;
                     }
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
@@ -678,7 +678,7 @@ public class LevelManager : MonoBehaviour
                         m_levelGoals += "," + str;
                     }
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
