@@ -626,7 +626,7 @@ public class LevelManager : MonoBehaviour
                     if (getCollectionTypeStr(e_colType) != string.Empty)
                         m_levelGoals += getCollectionTypeStr(e_colType);
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
@@ -652,7 +652,7 @@ public class LevelManager : MonoBehaviour
                         m_levelGoals += "," + str;
                     }
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
@@ -678,7 +678,7 @@ public class LevelManager : MonoBehaviour
                         m_levelGoals += "," + str;
                     }
                 }
-                if (isMod_Collect && e_colType == 13)
+                if (isMod_Collect && e_colType == (int)Collections.Book)
                 {
                     _needCollectBook = true;
                 }
@@ -763,13 +763,12 @@ public class LevelManager : MonoBehaviour
                 }
                 else
                 {
-                    int tt = 0;
-                    tt = Key_B1;
+                    int swap = Key_B1;
                     Key_B1 = Key_B2;
-                    Key_B2 = tt;
-                    tt = Key_S1;
+                    Key_B2 = swap;
+                    swap = Key_S1;
                     Key_S1 = Key_S2;
-                    Key_S2 = tt;
+                    Key_S2 = swap;
                 }
                 if (int.Parse(t_pendingInfo[0].Trim()) == 1)
                 {
@@ -1177,10 +1176,10 @@ public class LevelManager : MonoBehaviour
                     iniRotate = k;
                     m_IcePoses.Remove(m_startPos);
                     m_IcePoses.Remove(m_startPos + up);
-                    RemoveIfContains(m_possiblePoses[0], (Vector3)m_startPos);
-                    RemoveIfContains(m_possiblePoses[0], (Vector3)(m_startPos + up));
-                    RemoveIfContains(m_possiblePoses[1], (Vector3)m_startPos);
-                    RemoveIfContains(m_possiblePoses[1], (Vector3)(m_startPos + up));
+                    RemoveIfContains(m_possiblePoses[0], m_startPos);
+                    RemoveIfContains(m_possiblePoses[0], m_startPos + up);
+                    RemoveIfContains(m_possiblePoses[1], m_startPos);
+                    RemoveIfContains(m_possiblePoses[1], m_startPos + up);
                     break;
                 }
                 if (k == iniRotate)
@@ -2163,7 +2162,7 @@ public class LevelManager : MonoBehaviour
             for (int i = 0; i < PCCount; i++)
             {
                 Vector2 m_targetPos = MarchManager.Instance.FindColorTarget(m_color, m_CreatePoss, true);
-                if (m_targetPos != new Vector2(0, 1000))
+                if (m_targetPos != M_Functions.Pos_Unavailable)
                 {
                     m_CreatePoss.Add(m_targetPos);
                 }
@@ -3121,7 +3120,7 @@ public class LevelManager : MonoBehaviour
                     m_CreatePoss.Add(m_targetPos);
                 }
             }
-            MoveEffectManager.Instance.tryPC(m_CreatePoss, (int)m_color, (Vector2)((StoneManager)m_PCLists[0]).transform.position);
+            MoveEffectManager.Instance.tryPC(m_CreatePoss, (int)m_color, ((StoneManager)m_PCLists[0]).transform.position);
             yield return new WaitForSeconds(0.95f);
             if (m_PCLists.Count > 0)
             {
