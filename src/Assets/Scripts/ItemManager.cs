@@ -74,7 +74,7 @@ public class ItemManager : MonoBehaviour
 
         public void ClickedStart()
         {
-            if ((int)ItemType >= 6)
+            if (ItemType >= M_ItemType.Specail)
             {
                 return;
             }
@@ -86,7 +86,7 @@ public class ItemManager : MonoBehaviour
 
 		public void ClickedEnd ()
 		{
-			if ((int)ItemType >= 6) {
+			if (ItemType >= M_ItemType.Specail) {
 				return;
 			}
 			animation.Stop ();
@@ -641,7 +641,7 @@ public class ItemManager : MonoBehaviour
 
 	public void waitFlying(bool isLastState)
 	{
-		if (!isLastState && (int)ItemType > 6)
+		if (!isLastState && ItemType > M_ItemType.Specail)
 		{
 			return;
 		}
@@ -877,7 +877,7 @@ public class ItemManager : MonoBehaviour
 
     public void hint()
     {
-        if ((int)ItemType >= 6 )
+        if (ItemType >= M_ItemType.Specail )
         {
             return;
         }
@@ -901,7 +901,7 @@ public class ItemManager : MonoBehaviour
 
     public void stopAnimaiton()
     {
-                if ((int)ItemType >= 6 )
+                if (ItemType >= M_ItemType.Specail )
         {
             return;
         }
