@@ -421,8 +421,8 @@ public class ItemManager : MonoBehaviour
                 LevelManager.Instance.isGameOver = true;
                 break;
             case "bushu":
-                float TimeScale = M_GamePlay.Instance.UnitScale * 1.0f;
-                M_GamePlay.Instance.ItemPool[Mathf.RoundToInt(transform.localPosition.x / TimeScale) + 4, Mathf.RoundToInt(transform.localPosition.y / TimeScale) + 4] = null;
+                float unitScale = M_GamePlay.Instance.UnitScale * 1.0f;
+                M_GamePlay.Instance.ItemPool[Mathf.RoundToInt(transform.localPosition.x / unitScale) + 4, Mathf.RoundToInt(transform.localPosition.y / unitScale) + 4] = null;
                  
                 if (!M_GamePlay.Instance.isDoMagicBottleChean)
                 {
@@ -430,8 +430,8 @@ public class ItemManager : MonoBehaviour
                 }
                 break;
             case "baozha":
-                float TimeScale2 = M_GamePlay.Instance.UnitScale * 1.0f;
-                M_GamePlay.Instance.ItemPool[Mathf.RoundToInt(transform.localPosition.x / TimeScale2) + 4, Mathf.RoundToInt(transform.localPosition.y / TimeScale2) + 4] = null;
+                float unitScale2 = M_GamePlay.Instance.UnitScale * 1.0f;
+                M_GamePlay.Instance.ItemPool[Mathf.RoundToInt(transform.localPosition.x / unitScale2) + 4, Mathf.RoundToInt(transform.localPosition.y / unitScale2) + 4] = null;
                 
                 if (!M_GamePlay.Instance.isDoMagicBottleChean)
                 {
