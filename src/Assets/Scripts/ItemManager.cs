@@ -867,7 +867,6 @@ public class ItemManager : MonoBehaviour
     {
         localPosY = transform.localPosition.y;
         isCollectSpecail = isSpecail;
-        paths = new Vector3[Path.Length];
         paths = Path;
         index = 0;
         isDroping = true;
