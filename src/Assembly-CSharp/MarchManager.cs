@@ -1491,7 +1491,7 @@ public class MarchManager : MonoBehaviour
                                     m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.BossBlock)
                                 {
                                     if ((ItemPool[(int)m_pos.x + i, (int)m_pos.y + k] != null ?
-                                          ItemPool[(int)(Mathf.RoundToInt(m_pos.x) + i), (int)(Mathf.RoundToInt(m_pos.y) + k)]
+                                          ItemPool[Mathf.RoundToInt(m_pos.x) + i, Mathf.RoundToInt(m_pos.y) + k]
                                           .GetComponent<ItemManager>().ItemType != M_ItemType.Dragon ||
                                           m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.Lock2 ||
                                           m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.Lock1
@@ -1527,7 +1527,7 @@ public class MarchManager : MonoBehaviour
                             || m_gamePlay.FloorPool[temX, i].SquareState == M_SquareState.Lock1 : true)
                             && !m_wholeMarch.Contains(new Vector2(temX, i))
                             && !m_MultyExplosionMarch.Contains(new Vector2(temX, i))
-                            && !m_pair.Contains(new Vector2((int)temX, (int)i))
+                            && !m_pair.Contains(new Vector2(temX, i))
                             )
                         {
                             m_wholeMarch.Add(new Vector2(temX, i));
@@ -1555,7 +1555,7 @@ public class MarchManager : MonoBehaviour
                             || m_gamePlay.FloorPool[i, temY].SquareState == M_SquareState.Lock1 : true)
                             && !m_wholeMarch.Contains(new Vector2(i, temY))
                             && !m_MultyExplosionMarch.Contains(new Vector2(i, temY))
-                            && !m_pair.Contains(new Vector2((int)i, (int)temY)))
+                            && !m_pair.Contains(new Vector2(i, temY)))
                         {
                             m_wholeMarch.Add(new Vector2(i, temY));
                             tempPointArry.Add(new Vector2(i, temY));
@@ -2508,8 +2508,8 @@ public class MarchManager : MonoBehaviour
 
                                     Vector2 tempVect = Vector2.one * 100;
 
-                                    int temRowCount = (int)colCount;
-                                    int temColCount = (int)rowCount;
+                                    int temRowCount = colCount;
+                                    int temColCount = rowCount;
                                     if (curPos.x == m_tempY)
                                     {//Column
                                         temColCount += 1;
@@ -2519,13 +2519,13 @@ public class MarchManager : MonoBehaviour
                                         }
                                         if (temColCount == 2)
                                         {
-                                            if (tempArray2.Contains(new Vector2(m_tempY + 1, (int)m_tempX)))
+                                            if (tempArray2.Contains(new Vector2(m_tempY + 1, m_tempX)))
                                             {
-                                                thisArray.Add(new Vector2(m_tempY + 1, (int)m_tempX));
+                                                thisArray.Add(new Vector2(m_tempY + 1, m_tempX));
                                             }
                                             else
                                             {
-                                                thisArray.Add(new Vector2(m_tempY - 1, (int)m_tempX));
+                                                thisArray.Add(new Vector2(m_tempY - 1, m_tempX));
                                             }
                                         }
                                         if (tempArray2.Contains(new Vector2(m_tempY, 2f * curPos.y - m_tempX)))
@@ -2546,11 +2546,11 @@ public class MarchManager : MonoBehaviour
                                         {
                                             if (tempArray2.Contains(new Vector2(m_tempY, m_tempX + 1)))
                                             {
-                                                thisArray.Add(new Vector2(m_tempY, (int)m_tempX + 1));
+                                                thisArray.Add(new Vector2(m_tempY, m_tempX + 1));
                                             }
                                             else
                                             {
-                                                thisArray.Add(new Vector2((int)m_tempY, m_tempX - 1));
+                                                thisArray.Add(new Vector2(m_tempY, m_tempX - 1));
                                             }
                                         }
                                         if (tempArray2.Contains(new Vector2(2f * curPos.x - m_tempY, m_tempX)))
