@@ -700,7 +700,7 @@ public class MarchManager : MonoBehaviour
             else
             {
                 System.Collections.ArrayList tempRecordArray = new System.Collections.ArrayList();
-                System.Collections.ArrayList resultArray = new System.Collections.ArrayList();
+                System.Collections.ArrayList resultArray;
                 System.Collections.ArrayList usedArray3 = new System.Collections.ArrayList();
                 for (int j = 0; j < usedArray2.Count; j++)
                 {

@@ -234,8 +234,7 @@ public class MoveEffectManager : MonoBehaviour {
 				Vector3 tempPos = m_transform.localPosition;
 				tempPos.z -= 20;
 				m_transform.localPosition = tempPos;
-				Vector3 tempScale = m_transform.localScale;
-				tempScale = Vector3.one;
+				Vector3 tempScale = Vector3.one;
 				m_transform.localScale = tempScale;
 				float time0 = 0;
 				DOTween.To(()=>time0,x=>time0 = x,1,Random.Range(0,0.15f))
