@@ -1340,8 +1340,8 @@ public class MoveEffectManager : MonoBehaviour {
 	public IEnumerator swapFailed(GameObject item1,GameObject item2){
 		m_gamePlay.m_gameState = M_GameState.justWait;
 		m_gamePlay.m_SortExchange.Clear();
-		Vector3 Pos1 = (Vector3)item1.transform.localPosition;
-		Vector3 Pos2 = (Vector3)item2.transform.localPosition;
+		Vector3 Pos1 = item1.transform.localPosition;
+		Vector3 Pos2 = item2.transform.localPosition;
 		int temp = 40;
 		float m_scale = 1.25f;
 		if (Pos1.y - Pos2.y > 50){
@@ -1729,7 +1729,7 @@ public class MoveEffectManager : MonoBehaviour {
 			temp.z = -9 + m_Pos.y;
 			m_item.transform.localPosition = temp;
 			ItemPool[(int)m_Pos.x,(int)m_Pos.y] = m_item;
-			StartCoroutine(ItemEntrance(m_item,(Vector2)m_Pos,0,false));
+			StartCoroutine(ItemEntrance(m_item,m_Pos,0,false));
 		}
 	}
 
