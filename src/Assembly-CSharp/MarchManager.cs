@@ -1698,12 +1698,12 @@ public class MarchManager : MonoBehaviour
             }
             else
             {
-                Vector2 temVect = M_Functions.Pos_Unavailable;
                 Vector2 temVectLock1 = M_Functions.Pos_Unavailable;
                 Vector2 temVectBlock1 = M_Functions.Pos_Unavailable;
                 Vector2 temVectBlock2 = M_Functions.Pos_Unavailable;
+                Vector2 temVectBlock3 = M_Functions.Pos_Unavailable;
                 Vector2 temVectSanta = M_Functions.Pos_Unavailable;
-                Vector2 temVectLog1 = M_Functions.Pos_Unavailable;
+                Vector2 temVectBook = M_Functions.Pos_Unavailable;
 
                 for (int j = 0; j < 9; j++)
                 {
@@ -1711,40 +1711,40 @@ public class MarchManager : MonoBehaviour
                     {
                         Vector2 temIndex = new Vector2((temX + j) % 9, (temY + k) % 9);
 
-                        if (temVect == M_Functions.Pos_Unavailable)
+                        if (temVectLock1 == M_Functions.Pos_Unavailable)
                         {
                             if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                             && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Lock1
                             && !UseredTarget.Contains(temIndex)
                             )
                             {
-                                temVect = temIndex;
+                                temVectLock1 = temIndex;
                             }
-                            else if (temVectLock1 == M_Functions.Pos_Unavailable)
+                            else if (temVectBlock1 == M_Functions.Pos_Unavailable)
                             {
                                 if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                     && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block1
                                 && !UseredTarget.Contains(temIndex)
                                  )
                                 {
-                                    temVectLock1 = temIndex;
+                                    temVectBlock1 = temIndex;
                                 }
-                                else if (temVectBlock1 == M_Functions.Pos_Unavailable)
+                                else if (temVectBlock2 == M_Functions.Pos_Unavailable)
                                 {
                                     if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                         && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block2
                                         && !UseredTarget.Contains(temIndex))
                                     {
-                                        temVectBlock1 = temIndex;
+                                        temVectBlock2 = temIndex;
                                     }
-                                    else if (temVectBlock2 == M_Functions.Pos_Unavailable)
+                                    else if (temVectBlock3 == M_Functions.Pos_Unavailable)
                                     {
                                         if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                             && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block3
                                             && !UseredTarget.Contains(temIndex)
                                              )
                                         {
-                                            temVectBlock2 = temIndex;
+                                            temVectBlock3 = temIndex;
                                         }
                                         else if (temVectSanta == M_Functions.Pos_Unavailable)
                                         {
@@ -1754,7 +1754,7 @@ public class MarchManager : MonoBehaviour
                                             {
                                                 temVectSanta = temIndex;
                                             }
-                                            else if (temVectLog1 == M_Functions.Pos_Unavailable)
+                                            else if (temVectBook == M_Functions.Pos_Unavailable)
                                             {
                                                 if (m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Book1
                                                     || m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Book2
@@ -1764,7 +1764,7 @@ public class MarchManager : MonoBehaviour
                                                         && !UseredTarget.Contains(temIndex)
                                                         )
                                                     {
-                                                        temVectLog1 = temIndex;
+                                                        temVectBook = temIndex;
                                                     }
                                                 }
 
@@ -1776,14 +1776,9 @@ public class MarchManager : MonoBehaviour
                         }
                     }
                 }
-                if (temVect != M_Functions.Pos_Unavailable)
+                if (temVectLock1 != M_Functions.Pos_Unavailable)
                 {
 
-                    UseredTarget.Add(temVect);
-                    return temVect;
-                }
-                else if (temVectLock1 != M_Functions.Pos_Unavailable)
-                {
                     UseredTarget.Add(temVectLock1);
                     return temVectLock1;
                 }
@@ -1797,15 +1792,20 @@ public class MarchManager : MonoBehaviour
                     UseredTarget.Add(temVectBlock2);
                     return temVectBlock2;
                 }
+                else if (temVectBlock3 != M_Functions.Pos_Unavailable)
+                {
+                    UseredTarget.Add(temVectBlock3);
+                    return temVectBlock3;
+                }
                 else if (temVectSanta != M_Functions.Pos_Unavailable)
                 {
                     UseredTarget.Add(temVectSanta);
                     return temVectSanta;
                 }
-                else if (temVectLog1 != M_Functions.Pos_Unavailable)
+                else if (temVectBook != M_Functions.Pos_Unavailable)
                 {
-                    UseredTarget.Add(temVectLog1);
-                    return temVectLog1;
+                    UseredTarget.Add(temVectBook);
+                    return temVectBook;
                 }
             }
         }
