@@ -148,8 +148,8 @@ public class MarchManager : MonoBehaviour
                 {
                     if (ItemPool[i, j] != null)
                     {
-                        int count = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
-                        if (count < (int)M_ItemType.FiveMarch)
+                        int itemType = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
+                        if (itemType < (int)M_ItemType.FiveMarch)
                         {
                             Vector2 curIndex = new Vector2(i, j);
 
@@ -192,8 +192,8 @@ public class MarchManager : MonoBehaviour
                     {
                         if (ItemPool[i, j] != null)
                         {
-                            int count = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
-                            if (count < (int)M_ItemType.FiveMarch && count > (int)M_ItemType.Normal)
+                            int itemType = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
+                            if (itemType < (int)M_ItemType.FiveMarch && itemType > (int)M_ItemType.Normal)
                             {
                                 m_gamePlay.HarvestOrigCount++;
                                 Vector2 curIndex = new Vector2(i, j);
