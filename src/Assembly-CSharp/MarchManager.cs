@@ -365,8 +365,8 @@ public class MarchManager : MonoBehaviour
         m_ItemPoint_FourMarchColumn = new System.Collections.ArrayList(32);
         for (int i = 0; i < m_FourMarch.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_FourMarch[i];
-            Vector2 tPos1 = (Vector2)mB[1];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_FourMarch[i];
+            Vector2 tPos1 = (Vector2)group[1];
 
             if (m_gamePlay.ItemPool[(int)tPos1.x, (int)tPos1.y].GetComponent<ItemManager>().ItemType >= M_ItemType.FiveMarch
                 && m_gamePlay.ItemPool[(int)tPos1.x, (int)tPos1.y].GetComponent<ItemManager>().ItemType != M_ItemType.Dragon)
@@ -375,15 +375,15 @@ public class MarchManager : MonoBehaviour
             }
 
             bool isUseful = false;
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                if (m_SortExchange.Contains(mB[j]) || tPos1 == Vector2.one * 10000)
+                if (m_SortExchange.Contains(group[j]) || tPos1 == Vector2.one * 10000)
                 {
-                    if (m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch ||
-                        m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
-                        tPos1 = (Vector2)mB[j];
+                    if (m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch ||
+                        m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
+                        tPos1 = (Vector2)group[j];
                 }
-                if (m_UsedPoint.Contains(mB[j]))
+                if (m_UsedPoint.Contains(group[j]))
                 {
                     isUseful = true;
                 }
@@ -391,7 +391,7 @@ public class MarchManager : MonoBehaviour
 
             if (!isUseful)
             {
-                if (((Vector2)mB[0]).x == ((Vector2)mB[1]).x)//column
+                if (((Vector2)group[0]).x == ((Vector2)group[1]).x)//column
                 {
                     m_ItemPoint_FourMarchColumn.Add(tPos1);
                 }
@@ -401,9 +401,9 @@ public class MarchManager : MonoBehaviour
                 }
                 for (int j = 0; j < 4; j++)
                 {
-                    m_UsedPoint.Add((Vector2)mB[j]);
+                    m_UsedPoint.Add((Vector2)group[j]);
                 }
-                m_OrigMultyExplosionPairs.Add(mB);
+                m_OrigMultyExplosionPairs.Add(group);
             }
 
         }
@@ -413,9 +413,9 @@ public class MarchManager : MonoBehaviour
         m_ItemPoint_SquareMarch = new System.Collections.ArrayList(32);
         for (int i = 0; i < m_SquareMarch.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_SquareMarch[i];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_SquareMarch[i];
 
-            Vector2 temPoint = (Vector2)mB[0];
+            Vector2 temPoint = (Vector2)group[0];
 
             if (m_gamePlay.ItemPool[(int)temPoint.x, (int)temPoint.y].GetComponent<ItemManager>().ItemType >= M_ItemType.FiveMarch
                 && m_gamePlay.ItemPool[(int)temPoint.x, (int)temPoint.y].GetComponent<ItemManager>().ItemType != M_ItemType.Dragon)
@@ -424,19 +424,19 @@ public class MarchManager : MonoBehaviour
             }
 
             bool isHas = false;
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                if (m_UsedPoint.Contains(mB[j]))
+                if (m_UsedPoint.Contains(group[j]))
                 {
                     isHas = true;
                     break;
                 }
-                if (m_SortExchange.Contains(mB[j]) || temPoint == Vector2.one * 10000)
+                if (m_SortExchange.Contains(group[j]) || temPoint == Vector2.one * 10000)
                 {
-                    if (m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch
-                        || m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
+                    if (m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch
+                        || m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
                     {
-                        temPoint = (Vector2)mB[j];
+                        temPoint = (Vector2)group[j];
                     }
                 }
             }
@@ -445,9 +445,9 @@ public class MarchManager : MonoBehaviour
                 m_ItemPoint_SquareMarch.Add(temPoint);
                 for (int j = 0; j < 4; j++)
                 {
-                    m_UsedPoint.Add((Vector2)mB[j]);
+                    m_UsedPoint.Add((Vector2)group[j]);
                 }
-                m_OrigMultyExplosionPairs.Add(mB);
+                m_OrigMultyExplosionPairs.Add(group);
             }
         }
         TryCombineGroup(m_SquareMarch);
@@ -673,13 +673,13 @@ public class MarchManager : MonoBehaviour
         resetOrderPairs();
         for (int i = 0; i < m_AllExplosionPairList.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_AllExplosionPairList[i];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_AllExplosionPairList[i];
             System.Collections.ArrayList multyExplosionCount = new System.Collections.ArrayList();
             System.Collections.ArrayList usedArray2 = new System.Collections.ArrayList();
 
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                Vector2 tempPoint = (Vector2)mB[j];
+                Vector2 tempPoint = (Vector2)group[j];
                 if (m_ItemPoint_All.Contains(tempPoint))
                 {
                     usedArray2.Add(tempPoint);
@@ -689,9 +689,9 @@ public class MarchManager : MonoBehaviour
             {
                 System.Collections.ArrayList tempRecordArray1 = new System.Collections.ArrayList();
                 System.Collections.ArrayList rArry1 = new System.Collections.ArrayList();
-                for (int j = 0; j < mB.Count; j++)
+                for (int j = 0; j < group.Count; j++)
                 {
-                    Vector2 tempPoint = (Vector2)mB[j];
+                    Vector2 tempPoint = (Vector2)group[j];
                     tempRecordArray1.Add(tempPoint);
                 }
                 rArry1.Add(tempRecordArray1);
@@ -721,7 +721,7 @@ public class MarchManager : MonoBehaviour
                     System.Collections.ArrayList tArray = (System.Collections.ArrayList)tempRecordArray[k];
                     for (int n = 0; n < tArray.Count; n++)
                     {
-                        findPointsInGroup((Vector2)tArray[n], (System.Collections.ArrayList)resultArray[k], mB, usedArray3);
+                        findPointsInGroup((Vector2)tArray[n], (System.Collections.ArrayList)resultArray[k], group, usedArray3);
                     }
                 }
                 multyExplosionCount.Add(resultArray);
@@ -1240,11 +1240,11 @@ public class MarchManager : MonoBehaviour
             tempPointArry.Add(1022);
 
             targetItem.GetComponent<ItemManager>().ItemType = M_ItemType.Normal;
-            SkeletonAnimation sG = targetItem.GetComponentInChildren<SkeletonAnimation>();
+            SkeletonAnimation targetAnimation = targetItem.GetComponentInChildren<SkeletonAnimation>();
 
-            if (sG != null)
+            if (targetAnimation != null)
             {
-                Destroy(sG.gameObject);
+                Destroy(targetAnimation.gameObject);
             }
 
             for (int i = 0; i < 9; i++)
@@ -1343,12 +1343,12 @@ public class MarchManager : MonoBehaviour
                 StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[1] as GameObject, temPos1, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
-            GameObject tGB = m_gamePlay.CreateSquareItem(sameColorTarget, (m_ExchangeItemArry[0] as GameObject).GetComponent<ItemManager>().m_Color);
+            GameObject squareItem = m_gamePlay.CreateSquareItem(sameColorTarget, (m_ExchangeItemArry[0] as GameObject).GetComponent<ItemManager>().m_Color);
             Vector2 temPos2 = FindSquareMarchTarget(0);
             if (temPos2 != Vector2.one * 10000)
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(tGB, temPos2, (int)SquareEffectStyle.Combo));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(squareItem, temPos2, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
             levelManager.addScore(1500, targetPositionByIndex * m_gamePlay.UnitScale, 0.2f, Common_Expand.getScoreColor(targetItem));
