@@ -15,11 +15,11 @@ public class Item_SquareMarchManager : MonoBehaviour {
 
 	private void state_End(Spine.AnimationState state, int trackIndex)
 	{
-		String a = state.GetCurrent (trackIndex).ToString ();
-		String[] b = a.Split(new string[]{ "_" }, StringSplitOptions.RemoveEmptyEntries);
+		String animName = state.GetCurrent (trackIndex).ToString ();
+		String[] nameParts = animName.Split(new string[]{ "_" }, StringSplitOptions.RemoveEmptyEntries);
 
-		if (b [1] == "qilai") {
-			m_animation.state.SetAnimation (2, b[0] + "_feixing_" + b[2], true);
+		if (nameParts [1] == "qilai") {
+			m_animation.state.SetAnimation (2, nameParts[0] + "_feixing_" + nameParts[2], true);
 		}
 	}
 
