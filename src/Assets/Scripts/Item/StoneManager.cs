@@ -107,8 +107,8 @@ public class StoneManager : MonoBehaviour {
                     Instantiate(Vals.Inst._fxIceCrash, transform.position, Quaternion.identity);
                     break;
                 case 0:
-                    LevelManager m = LevelManager.Instance;
-                    if (m == null || !m.rNeedColletBook)
+                    LevelManager levelManager = LevelManager.Instance;
+                    if (levelManager == null || !levelManager.rNeedColletBook)
                     {
                         m_book.transform.DOScale((Vector3.one) * 1.25f, 0.4f);
                         MyDotweenAdd.FadeTo(m_book.gameObject, 0f, 0.4f, Ease.Linear);
