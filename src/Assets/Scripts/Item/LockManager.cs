@@ -86,30 +86,30 @@ public class LockManager : MonoBehaviour {
     public void CleanLock(int n)
     {
         Locks = n;
-        string m_sex = string.Empty;
+        string m_sizeSuffix = string.Empty;
         if (Locks > 0)
         {
             return;
         }
         m_Anim.SetActive(true);
         m_Image.SetActive(false);
-        m_animation.state.SetAnimation(2, "shengzi_tuichang" + m_sex, false);
+        m_animation.state.SetAnimation(2, "shengzi_tuichang" + m_sizeSuffix, false);
     }
     public void SetLock(M_SquareState state,bool isStart)
     {
         m_animation = transform.FindChild("Item").GetComponent<SkeletonAnimation>();
         m_Image = transform.FindChild("Image").gameObject;
         m_Anim = transform.FindChild("Item").gameObject;
-        string m_sex = string.Empty;
+        string m_sizeSuffix = string.Empty;
         if (isStart)
         {
-            m_animation.state.SetAnimation(0, "shengzi_ruchang" + m_sex, false);
+            m_animation.state.SetAnimation(0, "shengzi_ruchang" + m_sizeSuffix, false);
             m_Anim.SetActive(true);
             m_Image.SetActive(false);
         }
         else
         {
-            m_animation.state.SetAnimation(1, "shengzi_xunhuan" + m_sex, true);
+            m_animation.state.SetAnimation(1, "shengzi_xunhuan" + m_sizeSuffix, true);
             m_Image.SetActive(true);
             m_Anim.SetActive(false);
         }

@@ -156,19 +156,19 @@ public class StoneManager : MonoBehaviour {
             m_image.SetActive(false);
             m_item.SetActive(true);
             SpriteIndex--;
-            string m_sex = string.Empty;
+            string m_sizeSuffix = string.Empty;
             switch (n)
             {
                 case 1:
-                    m_sex = "_zhong";
+                    m_sizeSuffix = "_zhong";
                     break;
                 case 0:
-                    m_sex = "_xiao";
+                    m_sizeSuffix = "_xiao";
                     break;
                 default:
                     break;
             }
-            m_animation.state.SetAnimation(2, "shitou_tuichang" + m_sex, false);
+            m_animation.state.SetAnimation(2, "shitou_tuichang" + m_sizeSuffix, false);
         }
 	}
 
@@ -223,15 +223,15 @@ public class StoneManager : MonoBehaviour {
         m_image = transform.FindChild("Image").gameObject;
         m_image.SetActive(false);
         m_ImageSprite = m_image.GetComponent<SpriteRenderer>();
-        string m_sex = string.Empty;
+        string m_sizeSuffix = string.Empty;
         switch (state)
         {
             case M_SquareState.Block1:
-                m_sex = "_xiao";
+                m_sizeSuffix = "_xiao";
                 SpriteIndex = 0;
                 break;
             case M_SquareState.Block2:
-                m_sex = "_zhong";
+                m_sizeSuffix = "_zhong";
                 SpriteIndex = 1;
                 break;
             default:
@@ -239,11 +239,11 @@ public class StoneManager : MonoBehaviour {
         }
         if(isStart)
         {
-            m_animation.state.SetAnimation(0, "shitou_ruchang" + m_sex, false);
+            m_animation.state.SetAnimation(0, "shitou_ruchang" + m_sizeSuffix, false);
         }
         else
         {
-            m_animation.state.SetAnimation(1, "shitou_xunhuan" + m_sex, true);
+            m_animation.state.SetAnimation(1, "shitou_xunhuan" + m_sizeSuffix, true);
             m_item.SetActive(false);
             m_image.SetActive(true);
             m_ImageSprite.sprite = m_sprites[SpriteIndex];
