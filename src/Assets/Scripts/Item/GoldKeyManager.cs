@@ -163,20 +163,20 @@ public class GoldKeyManager : MonoBehaviour {
 
     private void flyKey()
     {
-        float t = 1f;
-        Vector3[] vs = new Vector3[3];
-        vs[0] = m_transform.position;
-        vs[2] = m_TargetPos;
-        vs[1] = vs[0] * 0.2f + vs[2] * 0.8f;
+        float flyTime = 1f;
+        Vector3[] paths = new Vector3[3];
+        paths[0] = m_transform.position;
+        paths[2] = m_TargetPos;
+        paths[1] = paths[0] * 0.2f + paths[2] * 0.8f;
         
 
-        m_transform.DOPath(vs, t, PathType.Linear, PathMode.Full3D, 10).SetEase(m_Curve_Move).OnComplete(() => {
+        m_transform.DOPath(paths, flyTime, PathType.Linear, PathMode.Full3D, 10).SetEase(m_Curve_Move).OnComplete(() => {
             LevelManager.Instance.AddCollection(index0,1);
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.CollectItem);
             Destroy(m_GameObject);
         });
-        m_transform.DOScale(0.4f, t).SetEase(m_Curve_Scale);
-        m_transform.DORotate(Vector3.zero, t).SetEase(Ease.InBack);
+        m_transform.DOScale(0.4f, flyTime).SetEase(m_Curve_Scale);
+        m_transform.DORotate(Vector3.zero, flyTime).SetEase(Ease.InBack);
     }
 
     [SerializeField] private AnimationCurve m_Curve_Scale;
