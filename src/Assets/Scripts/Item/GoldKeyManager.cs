@@ -49,7 +49,7 @@ public class GoldKeyManager : MonoBehaviour {
         }
     }
     private string Anim_Head = "D_";
-    private int index0 = 1;
+    private int collectionIndex = 1;
     private int index = 1;
     public void setKeyPosition(bool m_isSmall ,Vector2 m_pos)
     {
@@ -139,16 +139,16 @@ public class GoldKeyManager : MonoBehaviour {
         if(!M_GamePlay.Instance.flyItems.Contains(m_GameObject))
             M_GamePlay.Instance.flyItems.Add(m_GameObject);
 
-        index0 = 1;
+        collectionIndex = 1;
         m_TargetPos = LevelManager.Instance.m_CollectionPos1;
         if (LevelManager.Instance.m_Collection2 == Collections.Key_B || LevelManager.Instance.m_Collection2 == Collections.Key_S)
         {
-            index0 = 2;
+            collectionIndex = 2;
             m_TargetPos = LevelManager.Instance.m_CollectionPos2;
         }
         else if (LevelManager.Instance.m_Collection3 == Collections.Key_B || LevelManager.Instance.m_Collection3 == Collections.Key_S)
         {
-            index0 = 3;
+            collectionIndex = 3;
             m_TargetPos = LevelManager.Instance.m_CollectionPos3;
         }
 
@@ -171,7 +171,7 @@ public class GoldKeyManager : MonoBehaviour {
         
 
         m_transform.DOPath(paths, flyTime, PathType.Linear, PathMode.Full3D, 10).SetEase(m_Curve_Move).OnComplete(() => {
-            LevelManager.Instance.AddCollection(index0,1);
+            LevelManager.Instance.AddCollection(collectionIndex,1);
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.CollectItem);
             Destroy(m_GameObject);
         });
