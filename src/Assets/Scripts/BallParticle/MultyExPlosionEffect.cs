@@ -155,18 +155,18 @@ public class MultyExPlosionEffect : MonoBehaviour
         index = n;
         m_LightingTargetPos = m_targetPos;
         m_animation = GetComponent<SkeletonAnimation>();
-        string str;
+        string animName;
         if (isHarvest == true)
         {
             //进度条结算闪电
-            str = M_Functions.AniamtionAction.Boss_AddBlood;
+            animName = M_Functions.AniamtionAction.Boss_AddBlood;
             StartCoroutine(M_GamePlay.Instance.resetFiveMarchExplosionItems(index, m_LightingTargetPos, true));
         }
         else
         {
-            str = M_Functions.AniamtionAction.lighting_5;
+            animName = M_Functions.AniamtionAction.lighting_5;
         }
-		m_animation.state.SetAnimation(1, str, false);
+		m_animation.state.SetAnimation(1, animName, false);
 
         m_animation.state.End -= state_End;
         m_animation.state.End += state_End;
