@@ -66,7 +66,7 @@ public class ScoreManager : MonoBehaviour {
 	public void evaluateCombos()
 	{
 		//当前等级
-		int temp = 0;
+		int grade = 0;
 		if(Combos<15)
 		{
 			return;
@@ -75,18 +75,18 @@ public class ScoreManager : MonoBehaviour {
 
 		else if (Combos<20)
 		{
-			temp = 1 ;
+			grade = 1 ;
 		}
 		else
 		{
-			temp = 2;
+			grade = 2;
 		}
 
 
-		GameObject m_temp = Instantiate(m_evaluates[temp-1],new Vector2(0,300),Quaternion.identity) as GameObject;
+		GameObject m_temp = Instantiate(m_evaluates[grade-1],new Vector2(0,300),Quaternion.identity) as GameObject;
 
 		//播放音效
-		LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Voice_Judge+temp);
+		LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Voice_Judge+grade);
 	}
 
 	/// <summary>
