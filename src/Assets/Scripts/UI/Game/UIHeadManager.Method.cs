@@ -448,23 +448,23 @@ public partial class UIHeadManager : MonoBehaviour
    //返回最缺的条件，少到多0-没有,1-1,2-2,3-3
    public int FindLeakCollection()
    {
-      int count = 0;
+      int index = 0;
       float rate = 1;
       if (needCount1 != 0 && m_levelManager.m_Collection1 > 0 && m_levelManager.m_Collection1 < Collections.Total)
       {
-         count = 1;
+         index = 1;
          rate = ownCount1 * 1f / needCount1;
       }
       if (needCount2 != 0 && m_levelManager.m_Collection2 > 0 && m_levelManager.m_Collection2 < Collections.Total && rate > ownCount2 * 1f / needCount2)
       {
          rate = ownCount2 * 1f / needCount2;
-         count = 2;
+         index = 2;
       }
       if (needCount3 != 0 && m_levelManager.m_Collection3 > 0 && m_levelManager.m_Collection3 < Collections.Total && rate > ownCount3 * 1f / needCount3)
       {
-         count = 3;
+         index = 3;
       }
-      return count;
+      return index;
    }
 
    //当大部分条件已经完成时，进入简单模式
