@@ -148,8 +148,8 @@ public class MarchManager : MonoBehaviour
                 {
                     if (ItemPool[i, j] != null)
                     {
-                        int count = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
-                        if (count < (int)M_ItemType.FiveMarch)
+                        int itemType = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
+                        if (itemType < (int)M_ItemType.FiveMarch)
                         {
                             Vector2 curIndex = new Vector2(i, j);
 
@@ -192,8 +192,8 @@ public class MarchManager : MonoBehaviour
                     {
                         if (ItemPool[i, j] != null)
                         {
-                            int count = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
-                            if (count < (int)M_ItemType.FiveMarch && count > (int)M_ItemType.Normal)
+                            int itemType = (int)ItemPool[i, j].GetComponent<ItemManager>().ItemType;
+                            if (itemType < (int)M_ItemType.FiveMarch && itemType > (int)M_ItemType.Normal)
                             {
                                 m_gamePlay.HarvestOrigCount++;
                                 Vector2 curIndex = new Vector2(i, j);
@@ -365,8 +365,8 @@ public class MarchManager : MonoBehaviour
         m_ItemPoint_FourMarchColumn = new System.Collections.ArrayList(32);
         for (int i = 0; i < m_FourMarch.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_FourMarch[i];
-            Vector2 tPos1 = (Vector2)mB[1];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_FourMarch[i];
+            Vector2 tPos1 = (Vector2)group[1];
 
             if (m_gamePlay.ItemPool[(int)tPos1.x, (int)tPos1.y].GetComponent<ItemManager>().ItemType >= M_ItemType.FiveMarch
                 && m_gamePlay.ItemPool[(int)tPos1.x, (int)tPos1.y].GetComponent<ItemManager>().ItemType != M_ItemType.Dragon)
@@ -375,15 +375,15 @@ public class MarchManager : MonoBehaviour
             }
 
             bool isUseful = false;
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                if (m_SortExchange.Contains(mB[j]) || tPos1 == Vector2.one * 10000)
+                if (m_SortExchange.Contains(group[j]) || tPos1 == Vector2.one * 10000)
                 {
-                    if (m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch ||
-                        m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
-                        tPos1 = (Vector2)mB[j];
+                    if (m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch ||
+                        m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
+                        tPos1 = (Vector2)group[j];
                 }
-                if (m_UsedPoint.Contains(mB[j]))
+                if (m_UsedPoint.Contains(group[j]))
                 {
                     isUseful = true;
                 }
@@ -391,7 +391,7 @@ public class MarchManager : MonoBehaviour
 
             if (!isUseful)
             {
-                if (((Vector2)mB[0]).x == ((Vector2)mB[1]).x)//column
+                if (((Vector2)group[0]).x == ((Vector2)group[1]).x)//column
                 {
                     m_ItemPoint_FourMarchColumn.Add(tPos1);
                 }
@@ -401,9 +401,9 @@ public class MarchManager : MonoBehaviour
                 }
                 for (int j = 0; j < 4; j++)
                 {
-                    m_UsedPoint.Add((Vector2)mB[j]);
+                    m_UsedPoint.Add((Vector2)group[j]);
                 }
-                m_OrigMultyExplosionPairs.Add(mB);
+                m_OrigMultyExplosionPairs.Add(group);
             }
 
         }
@@ -413,9 +413,9 @@ public class MarchManager : MonoBehaviour
         m_ItemPoint_SquareMarch = new System.Collections.ArrayList(32);
         for (int i = 0; i < m_SquareMarch.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_SquareMarch[i];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_SquareMarch[i];
 
-            Vector2 temPoint = (Vector2)mB[0];
+            Vector2 temPoint = (Vector2)group[0];
 
             if (m_gamePlay.ItemPool[(int)temPoint.x, (int)temPoint.y].GetComponent<ItemManager>().ItemType >= M_ItemType.FiveMarch
                 && m_gamePlay.ItemPool[(int)temPoint.x, (int)temPoint.y].GetComponent<ItemManager>().ItemType != M_ItemType.Dragon)
@@ -424,19 +424,19 @@ public class MarchManager : MonoBehaviour
             }
 
             bool isHas = false;
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                if (m_UsedPoint.Contains(mB[j]))
+                if (m_UsedPoint.Contains(group[j]))
                 {
                     isHas = true;
                     break;
                 }
-                if (m_SortExchange.Contains(mB[j]) || temPoint == Vector2.one * 10000)
+                if (m_SortExchange.Contains(group[j]) || temPoint == Vector2.one * 10000)
                 {
-                    if (m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch
-                        || m_gamePlay.ItemPool[(int)((Vector2)mB[j]).x, (int)((Vector2)mB[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
+                    if (m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType < M_ItemType.FiveMarch
+                        || m_gamePlay.ItemPool[(int)((Vector2)group[j]).x, (int)((Vector2)group[j]).y].GetComponent<ItemManager>().ItemType == M_ItemType.Dragon)
                     {
-                        temPoint = (Vector2)mB[j];
+                        temPoint = (Vector2)group[j];
                     }
                 }
             }
@@ -445,9 +445,9 @@ public class MarchManager : MonoBehaviour
                 m_ItemPoint_SquareMarch.Add(temPoint);
                 for (int j = 0; j < 4; j++)
                 {
-                    m_UsedPoint.Add((Vector2)mB[j]);
+                    m_UsedPoint.Add((Vector2)group[j]);
                 }
-                m_OrigMultyExplosionPairs.Add(mB);
+                m_OrigMultyExplosionPairs.Add(group);
             }
         }
         TryCombineGroup(m_SquareMarch);
@@ -673,13 +673,13 @@ public class MarchManager : MonoBehaviour
         resetOrderPairs();
         for (int i = 0; i < m_AllExplosionPairList.Count; i++)
         {
-            System.Collections.ArrayList mB = (System.Collections.ArrayList)m_AllExplosionPairList[i];
+            System.Collections.ArrayList group = (System.Collections.ArrayList)m_AllExplosionPairList[i];
             System.Collections.ArrayList multyExplosionCount = new System.Collections.ArrayList();
             System.Collections.ArrayList usedArray2 = new System.Collections.ArrayList();
 
-            for (int j = 0; j < mB.Count; j++)
+            for (int j = 0; j < group.Count; j++)
             {
-                Vector2 tempPoint = (Vector2)mB[j];
+                Vector2 tempPoint = (Vector2)group[j];
                 if (m_ItemPoint_All.Contains(tempPoint))
                 {
                     usedArray2.Add(tempPoint);
@@ -689,9 +689,9 @@ public class MarchManager : MonoBehaviour
             {
                 System.Collections.ArrayList tempRecordArray1 = new System.Collections.ArrayList();
                 System.Collections.ArrayList rArry1 = new System.Collections.ArrayList();
-                for (int j = 0; j < mB.Count; j++)
+                for (int j = 0; j < group.Count; j++)
                 {
-                    Vector2 tempPoint = (Vector2)mB[j];
+                    Vector2 tempPoint = (Vector2)group[j];
                     tempRecordArray1.Add(tempPoint);
                 }
                 rArry1.Add(tempRecordArray1);
@@ -700,7 +700,7 @@ public class MarchManager : MonoBehaviour
             else
             {
                 System.Collections.ArrayList tempRecordArray = new System.Collections.ArrayList();
-                System.Collections.ArrayList resultArray = new System.Collections.ArrayList();
+                System.Collections.ArrayList resultArray;
                 System.Collections.ArrayList usedArray3 = new System.Collections.ArrayList();
                 for (int j = 0; j < usedArray2.Count; j++)
                 {
@@ -721,7 +721,7 @@ public class MarchManager : MonoBehaviour
                     System.Collections.ArrayList tArray = (System.Collections.ArrayList)tempRecordArray[k];
                     for (int n = 0; n < tArray.Count; n++)
                     {
-                        findPointsInGroup((Vector2)tArray[n], (System.Collections.ArrayList)resultArray[k], mB, usedArray3);
+                        findPointsInGroup((Vector2)tArray[n], (System.Collections.ArrayList)resultArray[k], group, usedArray3);
                     }
                 }
                 multyExplosionCount.Add(resultArray);
@@ -1240,11 +1240,11 @@ public class MarchManager : MonoBehaviour
             tempPointArry.Add(1022);
 
             targetItem.GetComponent<ItemManager>().ItemType = M_ItemType.Normal;
-            SkeletonAnimation sG = targetItem.GetComponentInChildren<SkeletonAnimation>();
+            SkeletonAnimation targetAnimation = targetItem.GetComponentInChildren<SkeletonAnimation>();
 
-            if (sG != null)
+            if (targetAnimation != null)
             {
-                Destroy(sG.gameObject);
+                Destroy(targetAnimation.gameObject);
             }
 
             for (int i = 0; i < 9; i++)
@@ -1343,12 +1343,12 @@ public class MarchManager : MonoBehaviour
                 StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(m_ExchangeItemArry[1] as GameObject, temPos1, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
-            GameObject tGB = m_gamePlay.CreateSquareItem(sameColorTarget, (m_ExchangeItemArry[0] as GameObject).GetComponent<ItemManager>().m_Color);
+            GameObject squareItem = m_gamePlay.CreateSquareItem(sameColorTarget, (m_ExchangeItemArry[0] as GameObject).GetComponent<ItemManager>().m_Color);
             Vector2 temPos2 = FindSquareMarchTarget(0);
             if (temPos2 != Vector2.one * 10000)
             {
                 m_gamePlay.explosionCount += 1;
-                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(tGB, temPos2, (int)SquareEffectStyle.Combo));
+                StartCoroutine(MoveEffectManager.Instance.squareMarchEffect(squareItem, temPos2, (int)SquareEffectStyle.Combo));
                 ItemPool[Mathf.RoundToInt(sameColorTarget.x), Mathf.RoundToInt(sameColorTarget.y)] = null;
             }
             levelManager.addScore(1500, targetPositionByIndex * m_gamePlay.UnitScale, 0.2f, Common_Expand.getScoreColor(targetItem));
@@ -1491,7 +1491,7 @@ public class MarchManager : MonoBehaviour
                                     m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.BossBlock)
                                 {
                                     if ((ItemPool[(int)m_pos.x + i, (int)m_pos.y + k] != null ?
-                                          ItemPool[(int)(Mathf.RoundToInt(m_pos.x) + i), (int)(Mathf.RoundToInt(m_pos.y) + k)]
+                                          ItemPool[Mathf.RoundToInt(m_pos.x) + i, Mathf.RoundToInt(m_pos.y) + k]
                                           .GetComponent<ItemManager>().ItemType != M_ItemType.Dragon ||
                                           m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.Lock2 ||
                                           m_gamePlay.FloorPool[(int)m_pos.x + i, (int)m_pos.y + k].SquareState == M_SquareState.Lock1
@@ -1527,7 +1527,7 @@ public class MarchManager : MonoBehaviour
                             || m_gamePlay.FloorPool[temX, i].SquareState == M_SquareState.Lock1 : true)
                             && !m_wholeMarch.Contains(new Vector2(temX, i))
                             && !m_MultyExplosionMarch.Contains(new Vector2(temX, i))
-                            && !m_pair.Contains(new Vector2((int)temX, (int)i))
+                            && !m_pair.Contains(new Vector2(temX, i))
                             )
                         {
                             m_wholeMarch.Add(new Vector2(temX, i));
@@ -1555,7 +1555,7 @@ public class MarchManager : MonoBehaviour
                             || m_gamePlay.FloorPool[i, temY].SquareState == M_SquareState.Lock1 : true)
                             && !m_wholeMarch.Contains(new Vector2(i, temY))
                             && !m_MultyExplosionMarch.Contains(new Vector2(i, temY))
-                            && !m_pair.Contains(new Vector2((int)i, (int)temY)))
+                            && !m_pair.Contains(new Vector2(i, temY)))
                         {
                             m_wholeMarch.Add(new Vector2(i, temY));
                             tempPointArry.Add(new Vector2(i, temY));
@@ -1698,12 +1698,12 @@ public class MarchManager : MonoBehaviour
             }
             else
             {
-                Vector2 temVect = M_Functions.Pos_Unavailable;
                 Vector2 temVectLock1 = M_Functions.Pos_Unavailable;
                 Vector2 temVectBlock1 = M_Functions.Pos_Unavailable;
                 Vector2 temVectBlock2 = M_Functions.Pos_Unavailable;
+                Vector2 temVectBlock3 = M_Functions.Pos_Unavailable;
                 Vector2 temVectSanta = M_Functions.Pos_Unavailable;
-                Vector2 temVectLog1 = M_Functions.Pos_Unavailable;
+                Vector2 temVectBook = M_Functions.Pos_Unavailable;
 
                 for (int j = 0; j < 9; j++)
                 {
@@ -1711,40 +1711,40 @@ public class MarchManager : MonoBehaviour
                     {
                         Vector2 temIndex = new Vector2((temX + j) % 9, (temY + k) % 9);
 
-                        if (temVect == M_Functions.Pos_Unavailable)
+                        if (temVectLock1 == M_Functions.Pos_Unavailable)
                         {
                             if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                             && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Lock1
                             && !UseredTarget.Contains(temIndex)
                             )
                             {
-                                temVect = temIndex;
+                                temVectLock1 = temIndex;
                             }
-                            else if (temVectLock1 == M_Functions.Pos_Unavailable)
+                            else if (temVectBlock1 == M_Functions.Pos_Unavailable)
                             {
                                 if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                     && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block1
                                 && !UseredTarget.Contains(temIndex)
                                  )
                                 {
-                                    temVectLock1 = temIndex;
+                                    temVectBlock1 = temIndex;
                                 }
-                                else if (temVectBlock1 == M_Functions.Pos_Unavailable)
+                                else if (temVectBlock2 == M_Functions.Pos_Unavailable)
                                 {
                                     if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                         && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block2
                                         && !UseredTarget.Contains(temIndex))
                                     {
-                                        temVectBlock1 = temIndex;
+                                        temVectBlock2 = temIndex;
                                     }
-                                    else if (temVectBlock2 == M_Functions.Pos_Unavailable)
+                                    else if (temVectBlock3 == M_Functions.Pos_Unavailable)
                                     {
                                         if (m_gamePlay.ItemPool[(temX + j) % 9, (temY + k) % 9] != null
                                             && m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Block3
                                             && !UseredTarget.Contains(temIndex)
                                              )
                                         {
-                                            temVectBlock2 = temIndex;
+                                            temVectBlock3 = temIndex;
                                         }
                                         else if (temVectSanta == M_Functions.Pos_Unavailable)
                                         {
@@ -1754,7 +1754,7 @@ public class MarchManager : MonoBehaviour
                                             {
                                                 temVectSanta = temIndex;
                                             }
-                                            else if (temVectLog1 == M_Functions.Pos_Unavailable)
+                                            else if (temVectBook == M_Functions.Pos_Unavailable)
                                             {
                                                 if (m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Book1
                                                     || m_gamePlay.FloorPool[(temX + j) % 9, (temY + k) % 9].SquareState == M_SquareState.Book2
@@ -1764,7 +1764,7 @@ public class MarchManager : MonoBehaviour
                                                         && !UseredTarget.Contains(temIndex)
                                                         )
                                                     {
-                                                        temVectLog1 = temIndex;
+                                                        temVectBook = temIndex;
                                                     }
                                                 }
 
@@ -1776,14 +1776,9 @@ public class MarchManager : MonoBehaviour
                         }
                     }
                 }
-                if (temVect != M_Functions.Pos_Unavailable)
+                if (temVectLock1 != M_Functions.Pos_Unavailable)
                 {
 
-                    UseredTarget.Add(temVect);
-                    return temVect;
-                }
-                else if (temVectLock1 != M_Functions.Pos_Unavailable)
-                {
                     UseredTarget.Add(temVectLock1);
                     return temVectLock1;
                 }
@@ -1797,15 +1792,20 @@ public class MarchManager : MonoBehaviour
                     UseredTarget.Add(temVectBlock2);
                     return temVectBlock2;
                 }
+                else if (temVectBlock3 != M_Functions.Pos_Unavailable)
+                {
+                    UseredTarget.Add(temVectBlock3);
+                    return temVectBlock3;
+                }
                 else if (temVectSanta != M_Functions.Pos_Unavailable)
                 {
                     UseredTarget.Add(temVectSanta);
                     return temVectSanta;
                 }
-                else if (temVectLog1 != M_Functions.Pos_Unavailable)
+                else if (temVectBook != M_Functions.Pos_Unavailable)
                 {
-                    UseredTarget.Add(temVectLog1);
-                    return temVectLog1;
+                    UseredTarget.Add(temVectBook);
+                    return temVectBook;
                 }
             }
         }
@@ -2508,8 +2508,8 @@ public class MarchManager : MonoBehaviour
 
                                     Vector2 tempVect = Vector2.one * 100;
 
-                                    int temRowCount = (int)colCount;
-                                    int temColCount = (int)rowCount;
+                                    int temRowCount = colCount;
+                                    int temColCount = rowCount;
                                     if (curPos.x == m_tempY)
                                     {//Column
                                         temColCount += 1;
@@ -2519,13 +2519,13 @@ public class MarchManager : MonoBehaviour
                                         }
                                         if (temColCount == 2)
                                         {
-                                            if (tempArray2.Contains(new Vector2(m_tempY + 1, (int)m_tempX)))
+                                            if (tempArray2.Contains(new Vector2(m_tempY + 1, m_tempX)))
                                             {
-                                                thisArray.Add(new Vector2(m_tempY + 1, (int)m_tempX));
+                                                thisArray.Add(new Vector2(m_tempY + 1, m_tempX));
                                             }
                                             else
                                             {
-                                                thisArray.Add(new Vector2(m_tempY - 1, (int)m_tempX));
+                                                thisArray.Add(new Vector2(m_tempY - 1, m_tempX));
                                             }
                                         }
                                         if (tempArray2.Contains(new Vector2(m_tempY, 2f * curPos.y - m_tempX)))
@@ -2546,11 +2546,11 @@ public class MarchManager : MonoBehaviour
                                         {
                                             if (tempArray2.Contains(new Vector2(m_tempY, m_tempX + 1)))
                                             {
-                                                thisArray.Add(new Vector2(m_tempY, (int)m_tempX + 1));
+                                                thisArray.Add(new Vector2(m_tempY, m_tempX + 1));
                                             }
                                             else
                                             {
-                                                thisArray.Add(new Vector2((int)m_tempY, m_tempX - 1));
+                                                thisArray.Add(new Vector2(m_tempY, m_tempX - 1));
                                             }
                                         }
                                         if (tempArray2.Contains(new Vector2(2f * curPos.x - m_tempY, m_tempX)))
