@@ -64,7 +64,7 @@ public class GetMorePreItem : MonoBehaviour {
 
 		m_PreItemIndex = m_Type;
 
-        string m_itemCount=string.Empty;
+        string m_itemName=string.Empty;
 
 		switch (m_Type) {
 		    case 0:
@@ -75,7 +75,7 @@ public class GetMorePreItem : MonoBehaviour {
                 m_GoldNeed = GoldNeeds[0];
                 m_GoldNeedSale = GoldNeeds_Sale[0];
 
-                m_itemCount = "Bats";
+                m_itemName = "Bats";
 
                 m_Text_Discribe.text = "Start any level with 3 bats already on the board";
 			    break;
@@ -87,7 +87,7 @@ public class GetMorePreItem : MonoBehaviour {
                 m_GoldNeed = GoldNeeds[1];
                 m_GoldNeedSale = GoldNeeds_Sale[1];
 
-                m_itemCount = "Striped Elements";
+                m_itemName = "Striped Elements";
 
                 m_Text_Discribe.text = "Start any level with 2 striped elements already on the board";
 			    break;
@@ -99,7 +99,7 @@ public class GetMorePreItem : MonoBehaviour {
                 m_GoldNeed = GoldNeeds[2];
                 m_GoldNeedSale = GoldNeeds_Sale[2];
 
-                m_itemCount = "Fullfill Skill";
+                m_itemName = "Fullfill Skill";
 
                 m_Text_Discribe.text = "The college skill will be triggered once when level start";
 			    break;
@@ -111,7 +111,7 @@ public class GetMorePreItem : MonoBehaviour {
                 m_GoldNeed = GoldNeeds[3];
                 m_GoldNeedSale = GoldNeeds_Sale[3];
 
-                m_itemCount = "Lucky Star";
+                m_itemName = "Lucky Star";
 
                 m_Text_Discribe.text = "Start any level with 1 lucky star already on the board";
                 break;
@@ -127,7 +127,7 @@ public class GetMorePreItem : MonoBehaviour {
         btn2.FindChild("GoldBar").FindChild("Text_Count").GetComponent<Text>().text = m_GoldNeedSale.ToString();
 
         image_item.SetNativeSize();
-        text_item.text = m_itemCount;
+        text_item.text = m_itemName;
 
 	}
 

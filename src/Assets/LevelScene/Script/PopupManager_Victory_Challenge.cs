@@ -59,8 +59,8 @@ public class PopupManager_Victory_Challenge : MonoBehaviour
 
 
         //获胜的星级
-        int m_heartNumber = LevelManager.Instance.m_UIHeadManager.lightStar;
-        lightingStar(m_heartNumber);
+        int m_starCount = LevelManager.Instance.m_UIHeadManager.lightStar;
+        lightingStar(m_starCount);
 
         m_animation = Part_Level.FindChild("Victory_Anim").GetComponent<SkeletonAnimation>();
         m_animation.state.End += state_End;

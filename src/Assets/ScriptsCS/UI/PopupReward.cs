@@ -100,8 +100,8 @@ public class PopupReward : MonoBehaviour {
 					if (hasAwarded)
 						return;
 
-					GameObject m_titleManager = GameObject.FindGameObjectWithTag("TurnTableReward");
-					m_titleManager.GetComponent<PopupReward>().OnAdsFinish();
+					GameObject rewardPopup = GameObject.FindGameObjectWithTag("TurnTableReward");
+					rewardPopup.GetComponent<PopupReward>().OnAdsFinish();
 					hasAwarded = true;
 				};
 

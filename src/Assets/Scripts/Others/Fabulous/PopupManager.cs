@@ -228,15 +228,15 @@ public class PopupManager : MonoBehaviour
         Action endFunc = () =>
         {
             _aniGift.gameObject.SetActive(false);
-            List<int> sqls_item = new List<int>() { 1, 2, 3 }; // 1,2,3 表示三种道具索引 
-            List<int> sls_item = new List<int>(4);
+            List<int> itemChoices = new List<int>() { 1, 2, 3 }; // 1,2,3 表示三种道具索引 
+            List<int> pickedItems = new List<int>(4);
             int itemCount = UnityEngine.Random.Range(1, 3);
             for (int i = 0; i < itemCount; i++)
             {
-                int r = Common_Expand.randGet(sqls_item);
-                sqls_item.Remove(r);
+                int r = Common_Expand.randGet(itemChoices);
+                itemChoices.Remove(r);
                 M_GameData.m_PreItemUse[r] = true;
-                sls_item.Add(r);
+                pickedItems.Add(r);
             }
             Vector3 pl = Vector3.zero;
             if (itemCount % 2 == 1)
@@ -251,7 +251,7 @@ public class PopupManager : MonoBehaviour
             {
                 var item = _preitems[i];
                 item.gameObject.SetActive(true);
-                item.sprite = _preItemSprs[sls_item[i]];
+                item.sprite = _preItemSprs[pickedItems[i]];
                 item.SetNativeSize();
                 pl.x += _preItemLayoutDis * i;
                 item.transform.localPosition = pl;

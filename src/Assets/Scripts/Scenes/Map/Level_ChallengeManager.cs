@@ -299,8 +299,8 @@ public class Level_ChallengeManager : MonoBehaviour {
 	{
 		if(go==Winner && M_GameData.GetIsCollegeOpen())
 		{//如果是冠军面板
-			GameObject loading=GameObject.Instantiate(Challenge_Popup,new Vector2(0,0),Quaternion.identity) as GameObject;//挑战面板
-			loading.GetComponent<ChallengeManager>().ChallengeLevel(m_level);
+			GameObject challengePopup=GameObject.Instantiate(Challenge_Popup,new Vector2(0,0),Quaternion.identity) as GameObject;//挑战面板
+			challengePopup.GetComponent<ChallengeManager>().ChallengeLevel(m_level);
 		}
 		else if(go==ConnectFBButton)//如果是连接FB按钮
 		{
