@@ -293,10 +293,10 @@ public class MapsManager : MonoBehaviour {
                     curBgCloud = bgCloud.GetComponent<Map_BgCloud>();
                     slotCap += curBgCloud.getAttachPtCount();
                     cloudSlotStart = index;
-                    float xx = cloudStartY + Vals.Inst._mapCloudDis;
-                    cloudStartY = xx;
+                    float cloudY = cloudStartY + Vals.Inst._mapCloudDis;
+                    cloudStartY = cloudY;
                     float lr = ((Random.Range(0, 2) == 1) ? 1.0f : -1.0f);
-                    bgCloudTrans.localPosition = new Vector3(lr * Random.Range(Vals.Inst._mapCloudRandX * 0.5f, Vals.Inst._mapCloudRandX), xx);
+                    bgCloudTrans.localPosition = new Vector3(lr * Random.Range(Vals.Inst._mapCloudRandX * 0.5f, Vals.Inst._mapCloudRandX), cloudY);
                     curBgCloud.SetStartPos();
 
                     int sortingOrder = orderLen - (index / _cloudSegLen) * 2;
@@ -399,7 +399,7 @@ public class MapsManager : MonoBehaviour {
             Step.transform.SetAsLastSibling();
         }
 
-        float neverLarger = 2800.0f;
+        float minHeight = 2800.0f;
         float height = 4000.0f;
         float lastH = curBgCloud.transform.localPosition.y + curBgCloud.getHeightHalf() + 1792.0f;
         if (!M_Functions.IsTestMod) {
@@ -417,8 +417,8 @@ public class MapsManager : MonoBehaviour {
         {
             height = lastH;
         }
-        if (height < neverLarger)
-            height = neverLarger;
+        if (height < minHeight)
+            height = minHeight;
         _viewRootTrans.GetComponent<RectTransform>().sizeDelta = new Vector2(0.0f, (height + 30.0f));//整体上移30,露陆地
 
         _cloudEnd.parent = curBgCloud.transform;
@@ -907,8 +907,8 @@ public class MapsManager : MonoBehaviour {
         float locY = getScrollY();
         _runFadeList.Clear();
         _activeGraphicList.Clear();
-        int midId = _fadeList.Count;
-        for (int ii = 0; ii < midId; ++ii)
+        int fadeCount = _fadeList.Count;
+        for (int ii = 0; ii < fadeCount; ++ii)
         {
             MapStyle_Fade mapFade = _fadeList[ii];
             if (mapFade.isActive(locY)) {
@@ -939,8 +939,8 @@ public class MapsManager : MonoBehaviour {
             }
         }
 
-        midId = _runFadeList.Count;
-        for (int ii = 0; ii < midId; ++ii) {
+        fadeCount = _runFadeList.Count;
+        for (int ii = 0; ii < fadeCount; ++ii) {
             _runFadeList[ii].update(locY);
         }
     }
