@@ -13,8 +13,8 @@ public class MapStyle_Fade
     float _fadeInEnd;
     float _fadeOutStart;
 
-    Color _rColor = new Color(1f, 1f, 1f, 1f);
-    Color _rColor1 = new Color(1f, 1f, 1f, 1f);
+    Color _bgColor = new Color(1f, 1f, 1f, 1f);
+    Color _curtainColor = new Color(1f, 1f, 1f, 1f);
 
     public MapStyle_Fade(Graphic bg, Graphic curtain, float from, float to)
     {
@@ -54,29 +54,29 @@ public class MapStyle_Fade
             _bg.transform.SetAsLastSibling();
             _curtain.transform.SetAsLastSibling();
 
-            _rColor.a = alpha;
-            _rColor1.a = alpha;
+            _bgColor.a = alpha;
+            _curtainColor.a = alpha;
 
-            _bg.color = _rColor;
-            _curtain.color = _rColor1;
+            _bg.color = _bgColor;
+            _curtain.color = _curtainColor;
         }
         else if (scrollY > _fadeOutStart)
         {
-            _rColor.a = 1;
-            _rColor1.a = 1 - (scrollY - _fadeOutStart) / (MapsManager.rChangeDis * 0.5f);
+            _bgColor.a = 1;
+            _curtainColor.a = 1 - (scrollY - _fadeOutStart) / (MapsManager.rChangeDis * 0.5f);
 
 
-            _bg.color = _rColor;
+            _bg.color = _bgColor;
 
-            _curtain.color = _rColor1;
+            _curtain.color = _curtainColor;
         }
         else
         {
-            _rColor.a = 1;
-            _rColor1.a = 1;
+            _bgColor.a = 1;
+            _curtainColor.a = 1;
 
-            _bg.color = _rColor;
-            _curtain.color = _rColor1;
+            _bg.color = _bgColor;
+            _curtain.color = _curtainColor;
         }
     }
 }

@@ -22,9 +22,9 @@ public class Aux_SpinePreload : MonoBehaviour {
             ani = aniObj.GetComponent<SkeletonAnimation>();
             ani.skeletonDataAsset.GetAnimationStateData();
             
-            foreach ( Spine.Animation state in ani.Skeleton.Data.Animations )
+            foreach ( Spine.Animation anim in ani.Skeleton.Data.Animations )
             {
-                ani.state.SetAnimation( 0, state.Name, false );
+                ani.state.SetAnimation( 0, anim.Name, false );
             }
             aniObj.SetActive( false );
             _cache.Add( aniObj );
