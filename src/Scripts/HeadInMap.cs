@@ -242,18 +242,18 @@ public class HeadInMap : MonoBehaviour {
 	{
 		Glb<SndMgr>.Inst.playSnd (Vals.Inst._sndList._btnClick.loaded,-1,1);
 		if (go == AddGold) {
-			Instantiate ((Object)Shop, (Vector3)Vector2.zero, Quaternion.identity);
+			Instantiate (Shop, Vector2.zero, Quaternion.identity);
 		}
 		else if (go == AddHeart) {
 			if (M_GameData.IsLifeUnlimited()) {
 				return;
 			}
-			Instantiate ((Object)GetMore, (Vector3)Vector2.zero, Quaternion.identity);
+			Instantiate (GetMore, Vector2.zero, Quaternion.identity);
 		}else if (go == m_Curtain) {
 			PanelMoveOut(); 
 		}else if (go == m_LockedButton) {
 		}else if (go == SpecialOfferButton) {
-			Instantiate ((Object)m_SpecialOffer, (Vector3)Vector2.zero, Quaternion.identity);
+			Instantiate (m_SpecialOffer, Vector2.zero, Quaternion.identity);
 		}
 	}
 

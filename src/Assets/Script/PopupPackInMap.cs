@@ -148,7 +148,7 @@ public class PopupPackInMap : MonoBehaviour
 				break;
 			case 5:
 				_treasureList[index].setLabel("Text_Name", "Golds");
-				this._goldInPack = (int)UnityEngine.Random.Range(40, 60);
+				this._goldInPack = UnityEngine.Random.Range(40, 60);
 				_treasureList[index].setLabel("Text_Count", "x" + this._goldInPack.ToString());
 				break;
 			case 6:

@@ -216,7 +216,7 @@ public class MapsManager : MonoBehaviour {
                 --stayLevel;
             }
 
-            bgCloudList = new List<Map_BgCloud>((int)(Vals.Inst._totalLevelCount / 3));
+            bgCloudList = new List<Map_BgCloud>(Vals.Inst._totalLevelCount / 3);
 
             GameObject preBgCloudPfb = null;
             Map_BgCloud curBgCloud = null;
@@ -885,7 +885,7 @@ public class MapsManager : MonoBehaviour {
             {
                 if ((M_VungleAds)m_PackAdsID[ii] == m_adsID)
                 {
-                    Debug.Log((GameObject)m_PackGameObjects[ii]);
+                    Debug.Log(m_PackGameObjects[ii]);
                     ((GameObject)m_PackGameObjects[ii]).transform.FindChild("Pack").GetComponent<PackInMap>().ClosePack();
                     m_PackGameObjects.RemoveAt(ii);
                     m_PackAdsID.RemoveAt(ii);

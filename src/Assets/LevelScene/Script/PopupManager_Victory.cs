@@ -162,7 +162,7 @@ public class PopupManager_Victory : MonoBehaviour
             giftStartBase = ownStar - less;
         }
         int processStar = ownStar - giftStartBase;
-        float fillRate = (float)processStar / (float)resGift._level;
+        float fillRate = (float)processStar / resGift._level;
 
         _process.value = fillRate;
         _processVal.text = string.Format("{0}/{1}", processStar, resGift._level);
@@ -181,7 +181,7 @@ public class PopupManager_Victory : MonoBehaviour
             {
                 getStarNum = processLeftStar;
             }
-            float finalRate = (float)(totalStar - giftStartBase) / (float)resGift._level;
+            float finalRate = (float)(totalStar - giftStartBase) / resGift._level;
             finalRate = Mathf.Min(1f, finalRate);
             float changeTime = -1f;
             yield return new WaitForSeconds(0.3f);
