@@ -20,7 +20,7 @@ public class TilteManager : MonoBehaviour {
 
 
 		if (Application.platform != RuntimePlatform.WindowsEditor) {
-			Application.targetFrameRate = 40;
+			Application.targetFrameRate = M_Functions.targetFrameRate;
 			Debug.logger.logEnabled = false;
 		}
 
