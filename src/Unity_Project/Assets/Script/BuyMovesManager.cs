@@ -42,8 +42,7 @@ public class BuyMovesManager : MonoBehaviour {
 		GoalBoss.gameObject.SetActive(false);
 		UIHeadManager m_UIHeadManager = m_levelManager.m_UIHeadManager;
 		int StarNum = 1;
-			M_Functions.LevelTarget m_levelTarget = new M_Functions.LevelTarget();
-			m_levelTarget = m_UIHeadManager.GetLevelTarget(1);
+			M_Functions.LevelTarget m_levelTarget = m_UIHeadManager.GetLevelTarget(1);
 			if (m_levelTarget.NeedCount == 0)
 			{
 				Goals.gameObject.SetActive(false);

@@ -153,7 +153,7 @@ public class PopupManager : MonoBehaviour
             }
             else//体力不足，购买体力
             {
-                GameObject go2 = GameObject.Instantiate(GetMore, new Vector2(0, 0), Quaternion.identity) as GameObject;
+                GameObject.Instantiate(GetMore, new Vector2(0, 0), Quaternion.identity);
             }
 
         }
